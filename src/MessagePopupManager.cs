@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+public class MessagePopupManager : MonoBehaviour
+{
+	void Start()
+	{
+	
+	}
+	
+	void Update()
+	{
+	
+	}
+}
