@@ -241,7 +241,7 @@ public class CollectyCoin : MonoBehaviour
 			MissionHandler[] missions = GameObject.FindObjectsOfType<MissionHandler>();
 			foreach(MissionHandler finding in missions)
 			{
-				Sprite mySprite = finding.getMarkerSprite();
+				MinimapManager.MarkerSprites mySprite = finding.getMarkerSprite();
 				
 				cachedVal += finding.numStars;
 				

@@ -90,6 +90,7 @@ public class GameManager : MonoBehaviour {
         {
             //Set the singleton
             Instance = this;
+            DontDestroyOnLoad(gameObject);
         }
         else
         {

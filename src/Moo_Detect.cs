@@ -196,7 +196,7 @@ public class Moo_Detect : MooMenu
 		base.didPopUp();
 	}
 	
-	public override void popDown(bool forced)
+	public override void popDown(bool forced = false)
 	{
 		isActive = false;
 		base.popDown(forced);

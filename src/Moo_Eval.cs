@@ -245,7 +245,7 @@ public class Moo_Eval: MooMenu
 		base.didPopUp();
 	}
 
-	public override void popDown(bool forced)
+	public override void popDown(bool forced = false)
 	{
 		doingEval = false;	
 		base.popDown(forced);

@@ -32,7 +32,7 @@ public class Moo_Intro : MooMenu
 		base.didPopUp ();
 	}
 	
-	public override void popDown (bool forced)
+	public override void popDown (bool forced = false)
 	{
 		base.popDown (forced);
 	}

@@ -159,7 +159,7 @@ public class Moo_MissionStart : MooMenu
 		base.didPopUp ();
 	}
 
-    public override void popDown(bool forced)
+    public override void popDown(bool forced = false)
     {
         doingIntro = false;
         base.popDown(forced);

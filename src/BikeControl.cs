@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// Controller of a bike: touch button flags, the AI's inputs, and reset to a restore point.
+/// </summary>
+public class BikeControl : MonoBehaviour
+{
+	public static BikeControl Instance;
+
+	public bool isLeftDown;
+	public bool isRightDown;
+	public bool isForwardDown;
+	public bool isBackwardDown;
+	public bool isHandbrakedown;
+
+	public float brake;
+	public int currentGear;
+
+	public float AI_STEER;
+	public float AI_ACCEL;
+	public float AI_BRAKE;
+	public float AI_HANDBRAKE;
+
+	void Start()
+	{
+		Motorcycle_Controller mc = GetComponent<Motorcycle_Controller>();
+		if (mc != null && !mc.isAI && !GameManager.playerInGarage)
+		{
+			Instance = this;
+			sendToCamera();
+		}
+	}
+
+	public void sendToCamera()
+	{
+		CamSmoothFollow.nextCenterOfMass = transform;
+	}
+
+	public void Reload()
+	{
+		resetVehicle(false);
+	}
+
+	/// <summary>
+	/// Restores broken parts; with toRestorePoint the bike is stopped and moved to the nearest
+	/// restore point.
+	/// </summary>
+	public void resetVehicle(bool toRestorePoint)
+	{
+		Motorcycle_Controller mc = GetComponent<Motorcycle_Controller>();
+		if (mc != null)
+			mc.restoreBreakables();
+
+		if (toRestorePoint)
+		{
+			if (rigidbody != null)
+			{
+				rigidbody.velocity = Vector3.zero;
+				rigidbody.angularVelocity = Vector3.zero;
+			}
+			if (LevelManager.getNearestRestorePoint(transform.position))
+				transform.position = LevelManager.lastRestorePoint;
+		}
+	}
+}

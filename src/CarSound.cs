@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CarSound : MonoBehaviour
+{
+	public AudioSource BodyImpactAudio;
+	public AudioSource SkidAudio;
+}
