@@ -422,8 +422,8 @@ public class CollectyCoin : MonoBehaviour
 			else
 			{
 				// A package that is already collected must not trigger again. The collider is
-				// destroyed just below in either branch.
-				collider.enabled = false;
+				// destroyed just below in either branch, so a re-initialisation finds it gone.
+				if (collider != null) collider.enabled = false;
 				subObject = PoolManager.make("package_"+myGroup+"_new");
 				subObject.transform.parent = nosParent;
 				subObject.transform.position = transform.position + Vector3.up;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's player loop and its static services (Time, Input, Application,
-// PlayerPrefs, Debug, coroutines). The host (example/, tests) drives it with Engine.Frame/Run/Reset.
+// PlayerPrefs, Debug, coroutines). The host (example/, tests) drives it with Engine.Frame/Run/Reset;
+// Reset also clears the service stand-ins' state.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -80,6 +81,9 @@ namespace UnityEngine
 			PlayerPrefs.Reset();
 			Application.Reset();
 			Screen.Reset();
+			GoogleAnalytics.Reset();
+			AdHandler.Reset();
+			IAB_Manager.Reset();
 		}
 
 		static MonoBehaviour[] Live() { return components.OfType<MonoBehaviour>().ToArray(); }

@@ -47,8 +47,7 @@ namespace UnityEngine
 		{
 			if (typeof(T) == typeof(GameObject))
 				return Engine.objects.Where(g => g.activeInHierarchy).Cast<T>().ToArray();
-			return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>()
-				.Where(c => !(c is Behaviour b) || b.enabled).ToArray();
+			return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
 		}
 		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
 
