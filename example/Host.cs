@@ -74,12 +74,13 @@ public static class Host
 		Frame();
 	}
 
-	// The vehicle drives into the trigger (it is put at its place, at its own height, keeping its speed), and both sides get OnTriggerEnter.
+	// The vehicle drives into the trigger (put at its place, at its own height, keeping its speed) and
+	// both sides get OnTriggerEnter with each other's collider; Exit only sends OnTriggerExit.
 	public static string Enter(string name) { return Touch(name, "OnTriggerEnter", true); }
 	public static string Exit(string name) { return Touch(name, "OnTriggerExit", false); }
 
-	// The vehicle drives into the object (keeping its speed) and both sides get OnCollisionEnter with a hard hit: the
-	// vehicle's speed, at least 20.
+	// The vehicle drives into the object (keeping its speed) and both sides get OnCollisionEnter with a
+	// hard hit: the vehicle's speed, at least 20.
 	public static string Hit(string name)
 	{
 		Motorcycle_Controller car = Vehicle;
@@ -95,7 +96,7 @@ public static class Host
 		return null;
 	}
 
-	// The vehicle is driven there: it faces the way it went, stops, and has its wheels down on the ground.
+	// The vehicle is driven there: it faces the way it went and stops; at ground height its wheels are down.
 	public static string Move(float x, float y, float z)
 	{
 		Motorcycle_Controller car = Vehicle;

@@ -20,8 +20,8 @@ public class Backscreen_Manager : MonoBehaviour {
 	}
 
 	void Update () {
-		// While any other tracked screen is open, including this one, the key is ignored entirely.
-		if (!StateManager.backscreenAvailable) {
+		// While any other tracked screen is open the key is ignored; the open back screen still closes.
+		if (!StateManager.backscreenAvailable && !windowState) {
 			return;
 		}
 		if(Input.GetKeyDown(KeyCode.Escape)){

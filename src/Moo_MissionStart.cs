@@ -79,10 +79,10 @@ public class Moo_MissionStart : MooMenu
             lastUpdateTime = Time.time;
         }
 
-        if (MissionStarter.currentMisison != null && poppedUpTime > -1f)
+        if (MissionStarter.currentMisison != null)
         {
             // poppedUpTime is set to -1 after firing, so the camera handover happens once.
-            if (Time.time > poppedUpTime + 5f)
+            if (poppedUpTime > -1f && Time.time > poppedUpTime + 5f)
             {
                 MissionStarter.currentMisison.getFirstAICar().sendToCamera(false);
                 CamSmoothFollow.rigidBodyOverride = MissionStarter.currentMisison.getFirstAICar().GetComponent<Rigidbody>();
@@ -91,7 +91,7 @@ public class Moo_MissionStart : MooMenu
 
             // The second timer is checked on its own schedule, so auto-play fires at 8 s even
             // after poppedUpTime has been cleared.
-            if (Time.time > poppedUpTime2 + 8f)
+            if (poppedUpTime2 > -1f && Time.time > poppedUpTime2 + 8f)
             {
                 buttonPressed("btn_play");
                 poppedUpTime2 = -1f;
