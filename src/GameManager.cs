@@ -24,7 +24,7 @@ public class GameManager : MonoBehaviour {
 	public List<GameObject> opponentVehicles = new List<GameObject>();
 	public static int selectedVehicle{
         get { return PlayerPrefs.GetInt("cached_vehicle_id",0); }
-        set { if(RaceManager.initialised)RaceManager.setPlayerCharacter(value);PlayerPrefs.SetInt("cached_vehicle_id",value); PlayerPrefs.Save();}
+        set { PlayerPrefs.SetInt("cached_vehicle_id",value); PlayerPrefs.Save(); if(RaceManager.initialised)RaceManager.setPlayerCharacter(value);}
     }
 
     //My Member Booleans

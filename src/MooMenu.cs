@@ -144,7 +144,7 @@ public class MooMenu : MonoBehaviour
     {
         if (lastTweenie != null)
         {
-            Destroy(lastTweenie.gameObject);
+            lastTweenie.disable();
         }
     }
 			
