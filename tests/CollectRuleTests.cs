@@ -1,5 +1,4 @@
 // Rules of the packages (job 6): collected once, saved under their name, counted per group.
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,15 +7,6 @@ public class CollectRuleTests : GameTest
 	Collider car;
 	MissionHandler mission; // made with the level when withMission
 	bool withMission;
-
-	public CollectRuleTests()
-	{
-		// Totals are cached once per game; a new test scene needs them counted again.
-		typeof(CollectyCoin).GetField("checkedAllCoins", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		CollectyCoin.cacheDirty = true;
-		Screen_Manager.currentlyStunt = true;
-		MissionManager.currentMission = null;
-	}
 
 	// The pool's package forms, a puff, the player's car (not driven) and the given coins, as a scene.
 	CollectyCoin[] Level(bool zombies, params (string name, int group)[] coins)

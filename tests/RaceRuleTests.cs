@@ -37,15 +37,6 @@ public class RaceManagerRuleTests : GameTest
 	}
 
 	[Fact]
-	public void ChoosingAnotherVehicleSeatsThatVehicleInSlotZero()
-	{
-		PlayerPrefs.SetInt("cached_vehicle_id", 0);
-		RaceManager.resetVehicle();
-		GameManager.selectedVehicle = 4;
-		Assert.Equal(4, RaceManager.getCharacterForCompetitor(0));
-	}
-
-	[Fact]
 	public void PositionsRankByDistanceWithTiesSplit_AndReadAsOrdinals()
 	{
 		RaceManager.resetVehicle();

@@ -1,12 +1,31 @@
-// Test-only: starts each test from a clean engine and builds its objects the way a loaded scene is built.
+// Test-only: starts each test as a new process would: a clean engine, and the game's statics as
+// they were before any test ran.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public abstract class GameTest
 {
+	static readonly List<(FieldInfo field, object value)> fresh = new List<(FieldInfo, object)>();
+
+	[ModuleInitializer]
+	internal static void KeepFreshStatics()
+	{
+		foreach (Type t in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) fresh.Add((f, Copy(f.GetValue(null))));
+	}
+
+	static object Copy(object v) { return v is Array a ? a.Clone() : v is IList l ? Activator.CreateInstance(v.GetType(), l) : v; }
+
 	protected GameTest()
 	{
 		Engine.Reset();
+		foreach (var (field, value) in fresh) field.SetValue(null, Copy(value));
 	}
 
 	// Builds the objects as a scene (roots of an earlier one go, unless kept): they wake, wired, after the builder returns; then one frame runs.
