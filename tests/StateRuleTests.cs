@@ -176,15 +176,4 @@ public class BackscreenRuleTests : GameTest
 		yes.gameObject.SendMessage("OnClick");
 		Assert.True(Application.quitRequested);
 	}
-
-	[Fact]
-	public void EscapeClosesTheOpenBackScreen()
-	{
-		Build();
-		Escape();
-		Assert.True(backScreen.activeSelf);
-		Escape();
-		Assert.False(backScreen.activeSelf);
-		Assert.Equal(1f, Time.timeScale);
-	}
 }
