@@ -11,7 +11,6 @@ public class UIRect : MonoBehaviour
 		public Transform target;
 		public float relative;
 		public int absolute;
-		internal UIRect owner;
 
 		public AnchorPoint() { }
 		public AnchorPoint(float relative) { this.relative = relative; }
@@ -23,21 +22,11 @@ public class UIRect : MonoBehaviour
 		}
 	}
 
-	AnchorPoint _left, _right, _bottom, _top;
-
-	// Each rect owns its anchor points: a copy made by Instantiate gets its own on first use.
-	AnchorPoint Own(ref AnchorPoint a, float relative)
-	{
-		if (a == null) a = new AnchorPoint(relative);
-		else if (!ReferenceEquals(a.owner, this)) a = new AnchorPoint { target = a.target, relative = a.relative, absolute = a.absolute };
-		a.owner = this;
-		return a;
-	}
-
-	public AnchorPoint leftAnchor { get { return Own(ref _left, 0f); } }
-	public AnchorPoint rightAnchor { get { return Own(ref _right, 1f); } }
-	public AnchorPoint bottomAnchor { get { return Own(ref _bottom, 0f); } }
-	public AnchorPoint topAnchor { get { return Own(ref _top, 1f); } }
+	// Serializable: a copy made by Instantiate gets anchor points of its own.
+	public AnchorPoint leftAnchor = new AnchorPoint(0f);
+	public AnchorPoint rightAnchor = new AnchorPoint(1f);
+	public AnchorPoint bottomAnchor = new AnchorPoint(0f);
+	public AnchorPoint topAnchor = new AnchorPoint(1f);
 
 	// Nothing is laid out.
 	public void UpdateAnchors() { }

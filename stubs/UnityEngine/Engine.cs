@@ -34,7 +34,7 @@ namespace UnityEngine
 			Time.time += Time.frameDelta;
 			Input.BeginFrame();
 			Application.LoadPending();
-			foreach (MonoBehaviour mb in Live().Where(b => b.isOn && !b.started))
+			foreach (MonoBehaviour mb in Live())
 			{
 				if (!mb.isOn || mb.started) continue;
 				mb.started = true;
@@ -140,7 +140,6 @@ namespace UnityEngine
 			b.isOn = on;
 			if (mb != null) Call(mb, on ? "OnEnable" : "OnDisable", null, false);
 		}
-		internal static void Wake(GameObject go) { Refresh(go); }
 
 		internal static void BuildScene(Action build)
 		{

@@ -59,7 +59,7 @@ namespace UnityEngine
 			clone.name = source.name + "(Clone)";
 			foreach (var pair in map)
 				if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
-			Engine.Wake(clone);
+			Engine.Refresh(clone);
 			return map[original];
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
