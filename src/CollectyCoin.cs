@@ -511,7 +511,7 @@ public class CollectyCoin : MonoBehaviour
 			// reduce display flash spam
 			Instructor.flash(" ", false, false);
 			Instructor.flash(" "+typeNames[myGroup]+":", false, false);
-			Instructor.flash("  "+TT.blue(""+getNumCollectedCoins(myGroup)) + TT.white(" of ") +TT.blue(""+getNumCoins(myGroup, true)), false, false);
+			Instructor.flash("  "+TT.blue(""+getNumCollectedCoins(myGroup)) + TT.white(" of ") +TT.blue(""+getNumCoins(myGroup, false)), false, false);
 			
 			if (!wasCollected && myZombie != null)
 			{

@@ -53,13 +53,14 @@ public class LevelManager : MonoBehaviour
 	private static bool hasSortedMissions = false;
 	public static List<MissionHandler> sortedMissions = new List<MissionHandler>();
 	/// <summary>
-	/// The list is built once and indexed by missionNumber. Its size equals the handler count, so
-	/// numbers must lie in 0..count-1. For duplicates the first found is kept. If none exist yet,
-	/// the next call tries again.
+	/// The list is built on first use, and again when a handler in it was destroyed with its
+	/// scene, and indexed by missionNumber. Its size equals the handler count, so numbers must lie
+	/// in 0..count-1. For duplicates the first found is kept. If none exist yet, the next call
+	/// tries again.
 	/// </summary>
 	public static MissionHandler handlerForLevel(int inLevel)
 	{
-		if(!hasSortedMissions)
+		if(!hasSortedMissions || sortedMissions.Exists(m => m == null))
 		{
 			MissionHandler[] missions = FindObjectsOfType<MissionHandler>();
 			if(missions.Length > 0)
@@ -99,7 +100,7 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public static RaceHandler raceForLevel(int inLevel)
 	{
-		if(!hasSortedRaces)
+		if(!hasSortedRaces || sortedRaces.Exists(r => r == null))
 		{
 			RaceHandler[] Races = FindObjectsOfType<RaceHandler>();
 			if(Races.Length > 0)

@@ -95,6 +95,7 @@ public class MissionManager : MonoBehaviour {
     /// </summary>
     public static void RegisterMission(MissionHandler inMission)
     {
+        missionList.RemoveAll(m => m == null); // handlers of an earlier scene
         if (!missionList.Contains(inMission))
         {
             missionList.Add(inMission);

@@ -182,6 +182,9 @@ public class Moo_Detect : MooMenu
 		detectingObject.SetActive(true);
 		detectedObject.SetActive(false);
 		isActive = true;
+		doneMeasure = false;
+		framesCounted = 0;
+		allDeltas = 0;
 		
 		base.popUp();
 		

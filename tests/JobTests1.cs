@@ -114,7 +114,7 @@ public class JobTests1 : GameTest
 	{
 		BootToPlay();
 		Assert.Null(Host.Enter("package_a"));
-		Assert.Matches(@"\b1\b.* of .*\b3\b", Lines());
+		Assert.Matches(@"\b1\b.* of .*\b" + CollectyCoin.getNumCoins(0) + @"\b", Lines()); // as the HUD label: the packages and each mission's four stars
 		Host.Move(0, 0, 10);
 		Assert.Null(Host.Enter("package_a"));
 		Assert.Equal(1, PlayerPrefs.GetInt("collected_coin_release_package_a"));

@@ -207,4 +207,17 @@ public class MissionRuleTests : GameTest
 		Assert.Null(MissionManager.currentMission);
 		Assert.True(mission.getStarStates()[2][0]);
 	}
+
+	[Fact]
+	public void ASecondCityFindsItsOwnHandlers()
+	{
+		City(false, 1, 0);
+		MissionHandler first = mission;
+		Assert.Same(first, LevelManager.handlerForLevel(0));
+		Object.DontDestroyOnLoad(MissionManager.self.gameObject); // kept with the GameManager, as in the game
+		City(false, 1, 0);
+		Assert.Same(mission, LevelManager.handlerForLevel(0));
+		MissionManager.UpdateMissions(false, true);
+		Assert.False(MinimapManager.Instance.MarkerIsValid(MinimapManager.MarkerType.ng_tex_4star_fourstar, 1)); // none for the first city's
+	}
 }
