@@ -27,6 +27,8 @@ public static class Program
 			if (echo) Console.WriteLine("> " + line);
 			if (!Run(line)) break;
 		}
+		// Like Unity's player, which writes PlayerPrefs when the game quits: on quit, at the end of the input, or when the game quits itself.
+		PlayerPrefs.Save();
 		if (Application.quitRequested) Console.WriteLine("The game quit.");
 		return 0;
 	}

@@ -555,32 +555,39 @@ public static class Scenes
 		}
 	}
 
+	// One mission per level, deliveries and chases in turn. Round k (levels 2k and 2k + 1) is laid out
+	// as round 0, moved k squares of 300 along the flat city.
 	static void Missions()
 	{
-		GameObject m0 = Make("mission_0", null, new Vector3(20, 0, 30));
-		var delivery = m0.AddComponent<MissionHandler>();
-		delivery.missionNumber = 0;
-		delivery.missionTitle = "Special Delivery";
-		delivery.missionText = "Grab both packages before THEM and bring each one to the docks!";
-		delivery.person = Trigger("m0_person", m0.transform, Vector3.zero, "Untagged", typeof(CStartPlayer)).GetComponent<CStartPlayer>();
-		delivery.pickup_locations = new[] {
-			Trigger("m0_pickup_1", null, new Vector3(60, 0, 80), "Untagged", typeof(MissionTarget), typeof(TriggerUp)).GetComponent<MissionTarget>(),
-			Trigger("m0_pickup_2", null, new Vector3(-40, 0, 120), "Untagged", typeof(MissionTarget), typeof(TriggerUp)).GetComponent<MissionTarget>() };
-		delivery.endObject = Trigger("m0_end", null, new Vector3(100, 0, 150), "Untagged", typeof(MissionTarget), typeof(TriggerUp));
-
-		GameObject m1 = Make("mission_1", null, new Vector3(-30, 0, 40));
-		var chase = m1.AddComponent<MissionHandler>();
-		chase.missionNumber = 1;
-		chase.missionTitle = "Car Thieves";
-		chase.missionText = "Two stolen cars are getting away. Ram them until they break down!";
-		chase.chaseMode = true;
-		chase.playBell = true;
-		chase.person = Trigger("m1_person", m1.transform, Vector3.zero, "Untagged", typeof(CStartPlayer)).GetComponent<CStartPlayer>();
-		Transform route = Make("m1_route", null).transform;
-		var points = new List<Transform>();
-		foreach (Vector3 at in new[] { new Vector3(-80, 0, 60), new Vector3(-120, 0, 160), new Vector3(0, 0, 220), new Vector3(80, 0, 120) })
-			points.Add(Make("m1_waypoint_" + points.Count, route, at).transform);
-		chase.chaseWaypoints = points.ToArray();
+		string[] places = { "the docks", "the market", "the station", "the bridge", "the park", "the old mill", "the depot", "the beach" };
+		for (int i = 0; i < LevelManager.maxLevels; i++)
+		{
+			int k = i / 2;
+			bool chase = i % 2 == 1;
+			var shift = new Vector3(k % 4 * 300, 0, k / 4 * 300);
+			GameObject m = Make("mission_" + i, null, shift + (chase ? new Vector3(-30, 0, 40) : new Vector3(20, 0, 30)));
+			var mission = m.AddComponent<MissionHandler>();
+			mission.missionNumber = i;
+			mission.missionTitle = (chase ? "Car Thieves" : "Special Delivery") + (k > 0 ? " " + (k + 1) : "");
+			mission.person = Trigger("m" + i + "_person", m.transform, Vector3.zero, "Untagged", typeof(CStartPlayer)).GetComponent<CStartPlayer>();
+			if (!chase)
+			{
+				mission.missionText = "Grab both packages before THEM and bring each one to " + places[k] + "!";
+				mission.pickup_locations = new[] {
+					Trigger("m" + i + "_pickup_1", null, shift + new Vector3(60, 0, 80), "Untagged", typeof(MissionTarget), typeof(TriggerUp)).GetComponent<MissionTarget>(),
+					Trigger("m" + i + "_pickup_2", null, shift + new Vector3(-40, 0, 120), "Untagged", typeof(MissionTarget), typeof(TriggerUp)).GetComponent<MissionTarget>() };
+				mission.endObject = Trigger("m" + i + "_end", null, shift + new Vector3(100, 0, 150), "Untagged", typeof(MissionTarget), typeof(TriggerUp));
+				continue;
+			}
+			mission.missionText = "Two stolen cars are getting away" + (k > 0 ? " from " + places[k] : "") + ". Ram them until they break down!";
+			mission.chaseMode = true;
+			mission.playBell = true;
+			Transform route = Make("m" + i + "_route", null).transform;
+			var points = new List<Transform>();
+			foreach (Vector3 at in new[] { new Vector3(-80, 0, 60), new Vector3(-120, 0, 160), new Vector3(0, 0, 220), new Vector3(80, 0, 120) })
+				points.Add(Make("m" + i + "_waypoint_" + points.Count, route, shift + at).transform);
+			mission.chaseWaypoints = points.ToArray();
+		}
 
 		var race = Make("race_0", null, new Vector3(0, 0, -30)).AddComponent<RaceHandler>();
 		race.raceTitle = "Harbour Sprint";
