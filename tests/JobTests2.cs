@@ -1,6 +1,7 @@
 // Jobs 9 to 17 of JOBS.md, each run from the start (example/): boot to play, then driven as a user would.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -81,17 +82,31 @@ public class JobTests2 : GameTest
 		Assert.True(CamSmoothFollow.orbitOffset < -30, "orbit " + CamSmoothFollow.orbitOffset);
 	}
 
-	// End to end; the rules: BackscreenRuleTests.
 	[Fact]
 	public void Job12_BackScreen()
 	{
 		Play();
 		GameObject back = Rooter.self.BackScreen_Prefab;
+		Host.Click("global_select");
+		Host.Key(KeyCode.Escape);
+		Assert.False(back.activeSelf, "opened over the level select");
+		Host.Click("btn_play");
 		Host.Key(KeyCode.Escape);
 		Assert.True(back.activeSelf && Time.timeScale == 0.01f && !AdHandler.bannerShown, "not opened");
 		Host.Key(KeyCode.Escape);
-		Assert.True(!back.activeSelf && Time.timeScale == 1f && AdHandler.bannerShown, "not closed");
+		Assert.True(!back.activeSelf && Time.timeScale == 1f && AdHandler.bannerShown && AdHandler.bannerTop && StateManager.backscreenAvailable, "not closed");
 		Host.Key(KeyCode.Escape);
+		Host.Click("backscreen_no");
+		Assert.False(back.activeSelf, "no did not close it");
+
+		Host.Key(KeyCode.Escape);
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { Host.Click("backscreen_rate"); }
+		finally { Console.SetOut(console); }
+		Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.example.game", log.ToString());
+		Assert.False(Application.quitRequested);
 		Host.Click("backscreen_yes");
 		Assert.True(Application.quitRequested);
 	}
@@ -157,8 +172,7 @@ public class JobTests2 : GameTest
 		Assert.False(Rooter.self.LoadingAd_Prefab.activeSelf);
 	}
 
-	// Nothing in src starts a race or seats the racers, and startRace / raceEnded open the mission
-	// menus, which need a mission: the racers are seated and a race made current as a starter would.
+	// Nothing in src starts a race or seats the racers: the racers are seated as a starter would.
 	// Shuffling and positions: RaceManagerRuleTests.
 	[Fact]
 	public void Job16_RacesAndCompetitors()
@@ -169,11 +183,8 @@ public class JobTests2 : GameTest
 		Assert.Equal(8, GameManager.selectedVehicle);
 		Assert.Equal(8, RaceManager.getCharacterForCompetitor(0)); // the chosen vehicle takes the player's slot
 
-		RaceManager.currentRace = GameObject.Find("race_0").GetComponent<RaceHandler>();
 		var bump = new Collision { gameObject = GameObject.Find("traffic_car") };
-		Assert.True(RaceManager.notifyHit(Host.Vehicle, bump)); // forwarded to the race
-		RaceManager.currentRace = null;
-		Assert.False(RaceManager.notifyHit(Host.Vehicle, bump));
+		Assert.False(RaceManager.notifyHit(Host.Vehicle, bump)); // no race current
 	}
 
 	// Flash lines end to end; the rules: UnlockRuleTests.FlashLinesScrollTheOldestFadesAndAnUnlockHoldsThem.

@@ -62,6 +62,7 @@ public class MooMenuRuleTests : GameTest
 		Assert.InRange(a.transform.localScale.x, 0.1f, 0.99f);
 		Engine.Run(0.5f);
 		Assert.Equal(MooMenu.stateType.state_up, a.state);
+		Assert.Equal(new Vector3(1f, 1f, 1f), a.transform.localScale);
 		Assert.Equal(new[] { "down", "poppingUp", "up" }, part.heard.Distinct());
 
 		part.heard.Clear();
@@ -74,16 +75,6 @@ public class MooMenuRuleTests : GameTest
 		Assert.Equal(MooMenu.stateType.state_down, a.state);
 		Assert.False(a.gameObject.activeSelf);
 		Assert.Equal(new[] { "poppingDown", "down" }, part.heard.Distinct());
-	}
-
-	[Fact]
-	public void APoppedUpMenuStaysAtFullSize()
-	{
-		Build();
-		MooManager.show("menu_a");
-		Engine.Run(1f);
-		Assert.Equal(MooMenu.stateType.state_up, a.state);
-		Assert.Equal(new Vector3(1f, 1f, 1f), a.transform.localScale);
 	}
 
 	[Fact]
@@ -237,10 +228,11 @@ public class MooDetectRuleTests : GameTest
 		Assert.Equal(high ? 4 : 0, PlayerPrefs.GetInt("quality", -1));
 		Assert.Equal(high ? 0 : 1, QualitySettings.masterTextureLimit);
 
+		if (high) return; // no after high: Job14_Quality
 		detect.buttonPressed("btn_no");
-		Assert.Equal(!high, Moo_Detect.qualityHi);
-		Assert.Equal(high ? 0 : 4, PlayerPrefs.GetInt("quality", -1));
-		Assert.Equal(high ? 324f : 600f, CamEffects.currentCamera.farClipPlane);
+		Assert.True(Moo_Detect.qualityHi);
+		Assert.Equal(4, PlayerPrefs.GetInt("quality", -1));
+		Assert.Equal(600f, CamEffects.currentCamera.farClipPlane);
 	}
 
 	[Fact]

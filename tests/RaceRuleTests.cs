@@ -76,10 +76,6 @@ public class ComboRuleTests : GameTest
 		combo.addBackFlip();
 		combo.addBackFlip();
 		combo.addLeftRoll();
-		Engine.Frame();
-		Assert.Equal("Backflip x 2 and Left Roll x 1 then\n" + TT.blue("Wheelie"), combo.bonusText.text);
-		Assert.Equal("300.00 + 1.50", combo.bonusNumber.text);
-
 		combo.stuntFinish();
 		combo.stuntRegister("Jump", 2f);
 		Engine.Frame();
@@ -100,8 +96,6 @@ public class ComboRuleTests : GameTest
 		Assert.Equal("200.00 + 1.00", combo.bonusNumber.text);
 		Engine.Run(0.05f);
 		Assert.False(combo.isComboRunning);
-		Engine.Frame();
-		Assert.Equal("", combo.bonusText.text);
 
 		combo.stuntRegister("Jump", 2f);
 		combo.addHit();

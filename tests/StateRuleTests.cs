@@ -1,6 +1,5 @@
-// Rules of StateManager's flags and gates, and of the back screen (Backscreen_Manager, Backscreen_Handler).
+// Rules of StateManager's flags and gates.
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -108,72 +107,5 @@ public class StateManagerRuleTests : GameTest
 		Assert.Equal(2, StateManager.doMusic);
 		Assert.False(StateManager.shouldThingsTick); // garage without its camera
 		GameManager.playerInGarage = false;
-	}
-}
-
-public class BackscreenRuleTests : GameTest
-{
-	GameObject backScreen;
-	Backscreen_Handler no, yes, rate;
-
-	void Build()
-	{
-		States.CloseAll();
-		GameManager.playerInGame = false;
-		Time.timeScale = 1f;
-		AdHandler.showAdvert(true, true);
-		Scene(() =>
-		{
-			Make<GameManager>("game_manager").Analytics_BundleID = "com.example.bike";
-			var root = Make<Rooter>("ui_root");
-			backScreen = new GameObject("backscreen");
-			backScreen.transform.parent = root.transform;
-			backScreen.SetActive(false);
-			root.BackScreen_Prefab = backScreen;
-			no = Make<Backscreen_Handler>("btn_no", backScreen.transform);
-			yes = Make<Backscreen_Handler>("btn_yes", backScreen.transform);
-			yes.button = Backscreen_Handler.buttons.yes;
-			rate = Make<Backscreen_Handler>("btn_rate", backScreen.transform);
-			rate.button = Backscreen_Handler.buttons.rate;
-			Make<Backscreen_Manager>("backscreen_manager");
-		});
-	}
-
-	static void Escape()
-	{
-		Input.PressKey(KeyCode.Escape);
-		Engine.Frame();
-	}
-
-	[Fact]
-	public void EscapeOpensItWhenNothingElseIsOpen_NoClosesIt_YesQuits_RateOpensTheStorePage()
-	{
-		Build();
-		StateManager.evalOpened();
-		Escape();
-		Assert.False(backScreen.activeSelf);
-		StateManager.evalClosed();
-
-		Escape();
-		Assert.True(backScreen.activeSelf);
-		Assert.Equal(0.01f, Time.timeScale);
-		Assert.False(AdHandler.bannerShown);
-
-		no.gameObject.SendMessage("OnClick");
-		Assert.False(backScreen.activeSelf);
-		Assert.Equal(1f, Time.timeScale);
-		Assert.True(AdHandler.bannerShown && AdHandler.bannerTop);
-		Assert.True(StateManager.backscreenAvailable);
-
-		Escape();
-		var log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { rate.gameObject.SendMessage("OnClick"); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.example.bike", log.ToString());
-		Assert.False(Application.quitRequested);
-		yes.gameObject.SendMessage("OnClick");
-		Assert.True(Application.quitRequested);
 	}
 }

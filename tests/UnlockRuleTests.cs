@@ -148,12 +148,7 @@ public class UnlockRuleTests : GameTest
 	{
 		Instructor.distanceDriven = 4990;
 		Hud(true);
-		Instructor.flash("one");
-		Instructor.flash("two");
-		Instructor.flash("three");
-		Assert.Equal(new[] { "three", "two", TT.alpha("one") }, Lines());
-		Instructor.flash("four");
-		Assert.Equal(new[] { "four", "three", TT.alpha("two") }, Lines());
+		Instructor.flash("one"); // scrolling: Job17_HudAndTheRest
 		Engine.Run(4);
 		Assert.False(hud.line1.gameObject.activeSelf);
 
