@@ -156,7 +156,7 @@ public static class Host
 	}
 
 	// What the screen shows: the open menus and UI prefabs with their visible labels, sliders,
-	// sprites and buttons, then the vehicle and the mission.
+	// sprites and buttons, then the vehicle, the others and the mission.
 	public static string Screen()
 	{
 		var sb = new StringBuilder();
@@ -182,6 +182,8 @@ public static class Host
 				+ (car.isGrounded ? ", on the ground" : ", in the air") + (car.boostTime > 0 ? ", boost " + F(car.boostTime) : "")
 				+ (car.isBearer ? ", carrying the package" : "") + (car.carHealth < 1 ? ", health " + F(car.carHealth) : ""));
 		else if (GameManager.playerInGarage) sb.AppendLine("vehicle: in the garage");
+		foreach (Motorcycle_Controller other in UnityEngine.Object.FindObjectsOfType<Motorcycle_Controller>())
+			if (other != car) sb.AppendLine("other vehicle: " + other.name + " at " + other.transform.position + ", speed " + F(other.rigidbody.velocity.magnitude));
 		Camera cam = CamEffects.currentCamera;
 		if (cam != null && cam.enabled)
 			sb.AppendLine("camera: at " + cam.transform.position + ", facing " + cam.transform.forward + ", fov " + F(cam.fieldOfView));

@@ -663,7 +663,7 @@ public static class Scenes
 			groups.Add(group);
 		}
 		spawner.waypointGroups = groups.ToArray();
-		Vehicle("traffic_car", null, new Vector3(-50, 0, -50), false, true, false, 3);
+		Vehicle("traffic_car", null, new Vector3(-50, 0, -80), false, true, false, 3).GetComponent<CarControl>().topSpeed = 10; // city traffic, on the road to its first waypoint
 	}
 
 	// The garage room, far from the streets: lit turntable with its spawn point and camera. Its first

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Controller of a bike: touch button flags, the AI's inputs, and reset to a restore point.
+/// Controller of a bike: touch button flags, the AI's inputs, and reset to a restore point. The
+/// AI's inputs, or the player's, drive it (CarControl.drive).
 /// </summary>
 public class BikeControl : MonoBehaviour
 {
@@ -21,6 +22,8 @@ public class BikeControl : MonoBehaviour
 	public float AI_BRAKE;
 	public float AI_HANDBRAKE;
 
+	public float topSpeed = 20f;
+
 	void Start()
 	{
 		Motorcycle_Controller mc = GetComponent<Motorcycle_Controller>();
@@ -29,6 +32,19 @@ public class BikeControl : MonoBehaviour
 			Instance = this;
 			sendToCamera();
 		}
+	}
+
+	// The AI backs up in gear 0; braking lights the brake lights.
+	void FixedUpdate()
+	{
+		float steer = AI_STEER, motor = currentGear == 0 ? -Mathf.Abs(AI_ACCEL) : AI_ACCEL, handbrake = AI_HANDBRAKE;
+		brake = AI_BRAKE;
+		if (Instance == this)
+		{
+			CarControl.readPlayer(this, isLeftDown, isRightDown, isForwardDown, isBackwardDown, out steer, out motor, out brake);
+			handbrake = isHandbrakedown ? 1f : 0f;
+		}
+		CarControl.drive(this, motor, steer, Mathf.Max(brake, handbrake), topSpeed);
 	}
 
 	public void sendToCamera()

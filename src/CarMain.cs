@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Controller of a car: touch button flags, its camera, and reset to a restore point.
+/// Controller of a car: touch button flags, its camera, and reset to a restore point. The
+/// player's inputs go to its CarControl, which drives it.
 /// </summary>
 public class CarMain : MonoBehaviour
 {
@@ -41,6 +42,14 @@ public class CarMain : MonoBehaviour
 			Instance = this;
 			sendToCamera();
 		}
+	}
+
+	void FixedUpdate()
+	{
+		CarControl control = GetComponent<CarControl>();
+		if (Instance != this || control == null) return;
+		CarControl.readPlayer(this, isLeftDown, isRightDown, isForwardDown, isBackwardDown, out control.steerInput, out control.motorInput, out control.brakeInput);
+		control.handbrakeInput = isHandbrakedown ? 1f : 0f;
 	}
 
 	public void sendToCamera()

@@ -198,7 +198,7 @@ public class MissionHandler : MonoBehaviour
 		{
 			ai.aggressiveDriving = true;
 			ai.playerTeam = false;
-			ai.parked = false;
+			ai.parked = true; // while the briefing shows; Update lets it drive once play begins
 		}
 
 		returnedGO.SetActive(true);
@@ -229,6 +229,12 @@ public class MissionHandler : MonoBehaviour
 		}
 		firstAICar = null;
 		secondAICar = null;
+	}
+
+	void unpark(Motorcycle_Controller inCar)
+	{
+		AIHandler ai = inCar != null ? inCar.GetComponent<AIHandler>() : null;
+		if (ai != null) ai.parked = false;
 	}
 
 	bool isWrecked(Motorcycle_Controller inCar)
@@ -391,6 +397,9 @@ public class MissionHandler : MonoBehaviour
 	void Update()
 	{
 		if (!isRunning) return;
+
+		unpark(firstAICar);
+		unpark(secondAICar);
 
 		if (chaseMode)
 		{

@@ -42,26 +42,35 @@ public class JobTests2 : GameTest
 	{
 		LevelManager.setLevelUnlocked(0); // saved progress: level 1 won, so the chase (level 2) is open
 		Play();
-		AIHandler traffic = GameObject.Find("traffic_car").GetComponent<AIHandler>();
+		Transform traffic = GameObject.Find("traffic_car").transform;
+		var next = new Vector3(50, 0, -50); // the second waypoint of its loop
+		Host.Wait(4);
+		Assert.Equal(next, traffic.GetComponent<AIHandler>().StoredDestination);
+		float away = (traffic.position - next).magnitude;
 		Host.Wait(2);
-		Assert.Equal(new Vector3(50, 0, -50), traffic.StoredDestination); // the next waypoint of its loop
-		Assert.Equal(1f, traffic.CarControlScript.motorInput);
-		Assert.True(traffic.CarControlScript.steerInput > 0.1f, "not steering right toward it");
+		Assert.True((traffic.position - next).magnitude < away - 10, "the traffic car does not drive toward it");
 
 		Host.Click("global_select");
 		Host.Click("vs1");
 		MissionHandler chase = MissionManager.currentMission;
 		AIHandler thief = chase.getFirstAICar().GetComponent<AIHandler>();
+		Vector3 parked = thief.transform.position;
+		Host.Wait(1);
+		Assert.Equal(parked, thief.transform.position); // still while the briefing shows
+		Host.Click("btn_play");
 		List<Vector3> route = chase.chaseWaypoints.Select(w => w.position).ToList();
 		var heading = new List<int>();
-		for (int i = 0; i < 15 * 60; i++)
+		float step = 0;
+		for (int i = 0; i < 10 * 60; i++)
 		{
+			Vector3 last = thief.transform.position;
 			Host.Frame();
+			step = Mathf.Max(step, (thief.transform.position - last).magnitude);
 			int at = route.IndexOf(thief.StoredDestination);
 			if (at >= 0 && heading.LastOrDefault(-1) != at) heading.Add(at);
 		}
-		Assert.True(thief.aggressiveDriving);
-		Assert.Equal(new[] { 0, 1 }, heading.Take(2));
+		Assert.Equal(new[] { 0, 1 }, heading.Take(2)); // driven to the first waypoint, then on to the next
+		Assert.True(step < 1, "the thief jumped " + step);
 	}
 
 	[Fact]
