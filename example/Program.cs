@@ -51,7 +51,7 @@ public static class Program
 					else if (!Host.Click(rest)) problem = "no active object named " + rest;
 					break;
 				case "key":
-					if (part.Length < 2 || !Enum.TryParse(part[1], true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key)) problem = "usage: key KEYCODE [SECONDS] (Escape, U, Space, ...)";
+					if (part.Length < 2 || !Enum.TryParse(part[1], true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key)) problem = "usage: key KEYCODE [SECONDS] (Escape, U)";
 					else if (part.Length == 3 && Number(part[2], out float hold)) Host.Key(key, hold);
 					else Host.Key(key);
 					break;

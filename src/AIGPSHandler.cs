@@ -6,12 +6,10 @@ using UnityEngine;
 public class AIGPSHandler : MonoBehaviour
 {
 	public bool DrawLines;
-	public Vector3 destination;
 	public NavMeshPath path;
 
 	public void SetDestination(Vector3 inDestination)
 	{
-		destination = inDestination;
 		path = new NavMeshPath();
 		NavMesh.CalculatePath(transform.position, inDestination, -1, path);
 	}

@@ -27,10 +27,6 @@ public class CarMain : MonoBehaviour
 				_mainCamera = Camera.main;
 			return _mainCamera;
 		}
-		set
-		{
-			_mainCamera = value;
-		}
 	}
 
 	void Start()

@@ -23,10 +23,6 @@ public class Moo_Purchase : MooMenu
 		}
 	}
 	
-	public override void safeStart()
-	{
-	}
-	
 	public override void popUp()
 	{
 		carDisplay.ManualEnable();

@@ -21,11 +21,6 @@ public static class TT
 		return colour("0000ff", inVal);
 	}
 	
-	public static string red(object inVal)
-	{
-		return colour("ff0000", inVal);
-	}
-	
 	public static string red(this string inVal)
 	{
 		return colour("ff0000", inVal);

@@ -8,11 +8,10 @@ public class UIRect : MonoBehaviour
 	[System.Serializable]
 	public class AnchorPoint
 	{
-		public Transform target;
 		public float relative;
 		public int absolute;
 
-		public AnchorPoint() { }
+		public AnchorPoint() { } // for the copy Instantiate makes
 		public AnchorPoint(float relative) { this.relative = relative; }
 
 		public void Set(float relative, float absolute)
@@ -42,11 +41,10 @@ public class UIWidget : UIRect
 
 	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
 	{
-		Transform t = go != null ? go.transform : null;
-		leftAnchor.target = t; leftAnchor.Set(0f, left);
-		bottomAnchor.target = t; bottomAnchor.Set(0f, bottom);
-		rightAnchor.target = t; rightAnchor.Set(1f, right);
-		topAnchor.target = t; topAnchor.Set(1f, top);
+		leftAnchor.Set(0f, left);
+		bottomAnchor.Set(0f, bottom);
+		rightAnchor.Set(1f, right);
+		topAnchor.Set(1f, top);
 	}
 }
 
@@ -72,10 +70,10 @@ public class UITweener : MonoBehaviour { }
 
 public class UIRoot : MonoBehaviour { }
 
+// Nothing scrolls, so there is nothing to center.
 public class UICenterOnChild : MonoBehaviour
 {
-	public GameObject centeredObject;
-	public void CenterOn(Transform target) { centeredObject = target != null ? target.gameObject : null; }
+	public void CenterOn(Transform target) { }
 }
 
 public class EventDelegate

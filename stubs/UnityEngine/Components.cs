@@ -3,18 +3,13 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum ConfigurableJointMotion { Locked, Limited, Free }
+	public enum ForceMode { Force, Acceleration }
+	public enum RigidbodyInterpolation { None, Interpolate }
+	public enum ConfigurableJointMotion { Locked, Free }
 
+	// FreezeAll is Unity's value: the three position bits and the three rotation bits.
 	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0,
-		FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeAll = 126 }
 
 	public class Rigidbody : Component
 	{
@@ -27,20 +22,14 @@ namespace UnityEngine
 		public RigidbodyConstraints constraints;
 		public RigidbodyInterpolation interpolation;
 
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public Vector3 position { get { return transform.position; } }
+		public Quaternion rotation { get { return transform.rotation; } }
 		public Vector3 worldCenterOfMass { get { return transform.position; } }
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-				case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				default: velocity += force; break;
-			}
+			velocity += (mode == ForceMode.Force ? force / mass : force) * Time.fixedDeltaTime;
 		}
 
 		public void MovePosition(Vector3 p) { transform.position = p; }
@@ -79,7 +68,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; set; }
 		public Vector3 relativeVelocity { get; set; }
-		public Collider collider { get; set; }
 	}
 
 	// Only assigned by src; no member of it is read.

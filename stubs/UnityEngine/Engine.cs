@@ -192,7 +192,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 				if (!co.done && co.endOfFrame == endOfFrame && Time.frameCount >= co.readyFrame && Time.time >= co.resumeAt
-					&& (co.waitOperation == null || co.waitOperation.isDone) && (co.waitCoroutine == null || co.waitCoroutine.done))
+					&& (co.waitOperation == null || co.waitOperation.isDone))
 					Step(co);
 			coroutines.RemoveAll(c => c.done);
 		}
@@ -207,7 +207,6 @@ namespace UnityEngine
 			co.readyFrame = Time.frameCount + (co.endOfFrame && !endOfFrame ? 0 : 1);
 			co.resumeAt = wait is WaitForSeconds w ? Time.time + w.seconds : 0f;
 			co.waitOperation = wait as AsyncOperation;
-			co.waitCoroutine = wait as Coroutine ?? (wait is IEnumerator inner ? StartCoroutine(co.owner, inner) : null);
 		}
 	}
 
@@ -220,7 +219,6 @@ namespace UnityEngine
 		internal int readyFrame;
 		internal float resumeAt;
 		internal AsyncOperation waitOperation;
-		internal Coroutine waitCoroutine;
 	}
 	public sealed class WaitForSeconds : YieldInstruction
 	{
@@ -231,7 +229,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get { return isDone ? 1f : 0f; } }
 	}
 
 	public static class Time

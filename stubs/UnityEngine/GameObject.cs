@@ -20,10 +20,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool unused)
 		{
 			this.name = name;
@@ -43,7 +39,6 @@ namespace UnityEngine
 			activeSelfValue = value;
 			Engine.Refresh(this);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		internal Component Attach(Type type)
 		{
@@ -76,7 +71,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -119,7 +113,7 @@ namespace UnityEngine
 			var go = new GameObject(type.ToString());
 			go.AddComponent<MeshFilter>();
 			go.AddComponent<Renderer>();
-			if (type == PrimitiveType.Cube) go.AddComponent<BoxCollider>();
+			go.AddComponent<BoxCollider>();
 			return go;
 		}
 	}
@@ -129,11 +123,10 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public string tag { get { return gameObject.tag; } }
 		public bool CompareTag(string t) { return gameObject.tag == t; }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -143,10 +136,8 @@ namespace UnityEngine
 		public Renderer renderer { get { return gameObject.renderer; } }
 		public Camera camera { get { return gameObject.camera; } }
 
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component
@@ -158,7 +149,6 @@ namespace UnityEngine
 			get { return enabledValue; }
 			set { if (enabledValue == value) return; enabledValue = value; Engine.Refresh(this); }
 		}
-		public bool isActiveAndEnabled { get { return isOn; } }
 	}
 
 	public class MonoBehaviour : Behaviour

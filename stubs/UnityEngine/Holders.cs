@@ -29,12 +29,10 @@ namespace UnityEngine
 
 	public class Mesh : Object { }
 	public class Material : Object { }
-	public class Sprite : Object { }
 
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Light : Behaviour { }
@@ -50,9 +48,9 @@ namespace UnityEngine
 		public float pitch = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		// Nothing is heard.
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public class AudioListener : Behaviour { }
@@ -81,17 +79,12 @@ namespace UnityEngine
 		public const int SystemSetting = -2;
 	}
 
-	public enum KeyCode
-	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift
-	}
+	// The keys the scripts read: Escape (back screen) and U (a debug key).
+	public enum KeyCode { Escape, U }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+	public enum PrimitiveType { Cube }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
@@ -102,7 +95,6 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public readonly Type type;
-		public RequireComponent(Type type) { this.type = type; }
+		public RequireComponent(Type type) { }
 	}
 }

@@ -1,32 +1,29 @@
 // Stand-in for Unity's navigation: the level is one flat walkable plane, so every point is on it and every path is straight.
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum NavMeshPathStatus { PathComplete }
 
 	public struct NavMeshHit
 	{
 		public Vector3 position;
-		public bool hit;
 	}
 
 	public class NavMeshPath
 	{
 		public Vector3[] corners = new Vector3[0];
-		public NavMeshPathStatus status = NavMeshPathStatus.PathInvalid;
 	}
 
 	public static class NavMesh
 	{
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, hit = true };
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
 		{
 			path.corners = new Vector3[] { sourcePosition, targetPosition };
-			path.status = NavMeshPathStatus.PathComplete;
 			return true;
 		}
 	}

@@ -50,7 +50,7 @@ namespace UnityEngine
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 localPosition { get { return lp; } set { lp = value; } }
-		public Quaternion localRotation { get { return lr; } set { lr = value; } }
+		public Quaternion localRotation { set { lr = value; } }
 		public Vector3 localScale { get { return ls; } set { ls = value; } }
 		public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return _parent == null ? ls : Mul(_parent.lossyScale, ls); } }
@@ -80,7 +80,6 @@ namespace UnityEngine
 			Vector3 inParent = _parent == null ? p : _parent.InverseTransformPoint(p);
 			return Div(Inverse(lr) * (inParent - lp), ls);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Inverse(rotation) * d; }
 		public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 

@@ -14,16 +14,6 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 		}
-
-		public static implicit operator Vector3(Vector2 v)
-		{
-			return new Vector3(v.x, v.y, 0f);
-		}
-
-		public static implicit operator Vector2(Vector3 v)
-		{
-			return new Vector2(v.x, v.y);
-		}
 	}
 
 	public struct Vector3
@@ -39,19 +29,10 @@ namespace UnityEngine
 			this.z = z;
 		}
 
-		public Vector3(float x, float y)
-		{
-			this.x = x;
-			this.y = y;
-			z = 0f;
-		}
-
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
@@ -177,10 +158,6 @@ namespace UnityEngine
 				const double toDeg = 180.0 / Math.PI;
 				return new Vector3(To360((float)(ex * toDeg)), To360((float)(ey * toDeg)), To360((float)(ez * toDeg)));
 			}
-			set
-			{
-				this = Euler(value);
-			}
 		}
 
 		static float To360(float a)
@@ -252,11 +229,6 @@ namespace UnityEngine
 			return Normalized(q);
 		}
 
-		public static Quaternion Inverse(Quaternion q)
-		{
-			return new Quaternion(-q.x, -q.y, -q.z, q.w);
-		}
-
 		static float Dot(Quaternion a, Quaternion b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
@@ -322,10 +294,8 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
-		public static int Max(int a, int b) { return a > b ? a : b; }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
@@ -365,28 +335,17 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static int currentSeed = Environment.TickCount;
-		static System.Random rng = new System.Random(currentSeed);
+		static System.Random rng = new System.Random(Environment.TickCount);
 
 		public static int seed
 		{
-			get { return currentSeed; }
-			set
-			{
-				currentSeed = value;
-				rng = new System.Random(value);
-			}
+			set { rng = new System.Random(value); }
 		}
 
 		// 0..1, both ends included.
 		public static float value
 		{
 			get { return rng.Next(0, 16777217) / 16777216f; }
-		}
-
-		public static float Range(float min, float max)
-		{
-			return min + (max - min) * value;
 		}
 
 		// max excluded; min when the range is empty.
@@ -409,10 +368,6 @@ namespace UnityEngine
 			this.g = g;
 			this.b = b;
 			this.a = a;
-		}
-
-		public Color(float r, float g, float b) : this(r, g, b, 1f)
-		{
 		}
 
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
@@ -440,23 +395,12 @@ namespace UnityEngine
 			this.keys = keys ?? new Keyframe[0];
 		}
 
-		public int length { get { return keys.Length; } }
-
-		// Straight lines between the keys in time order; the end values hold outside them.
+		// Straight lines between the keys, which are in time order; the end values hold outside them.
 		public float Evaluate(float t)
 		{
 			if (keys == null || keys.Length == 0)
 				return 0f;
 			Keyframe[] k = keys;
-			for (int i = 1; i < k.Length; i++)
-			{
-				if (k[i].time < k[i - 1].time)
-				{
-					k = (Keyframe[])keys.Clone();
-					Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
-					break;
-				}
-			}
 			if (t <= k[0].time)
 				return k[0].value;
 			if (t >= k[k.Length - 1].time)
