@@ -28,10 +28,6 @@ public class CarMain : MonoBehaviour
 				_mainCamera = Camera.main;
 			return _mainCamera;
 		}
-		set
-		{
-			_mainCamera = value;
-		}
 	}
 
 	void Start()
