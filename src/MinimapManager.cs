@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Hands out the minimap marker ids, one MarkerStorage per marker type. A marker's id is its index
-/// in the storage of its type; ClearAllMarkers empties them all, so ids start again from 0. Nothing
+/// Keeps the minimap markers, one MarkerStorage per marker type. A marker's id is its index in
+/// the storage of its type; ClearAllMarkers empties them all, so ids start again from 0. Nothing
 /// is drawn here.
 /// </summary>
 public class MinimapManager : MonoBehaviour
@@ -46,10 +46,22 @@ public class MinimapManager : MonoBehaviour
 		return storages[index];
 	}
 	
+	// Calls with an id that is not (or no longer) valid are ignored.
+	MarkerData getMarker(MarkerType inType, int inID)
+	{
+		if (!MarkerIsValid(inType, inID))
+		{
+			return null;
+		}
+		return storageFor(inType).Data[inID];
+	}
+	
 	public int CreateMarker(MarkerType inType, Vector3 inPosition)
 	{
 		MarkerStorage storage = storageFor(inType);
-		storage.Data.Add(new MarkerData());
+		MarkerData marker = new MarkerData();
+		marker.Location = inPosition;
+		storage.Data.Add(marker);
 		return storage.Data.Count - 1;
 	}
 	
@@ -69,14 +81,57 @@ public class MinimapManager : MonoBehaviour
 		}
 	}
 	
-	// Nothing is drawn, so what a marker looks like and where it is are not kept.
-	public void SetMarkerLocation(MarkerType inType, int inID, Vector3 inLocation) { }
-	public void SetMarkerRotation(MarkerType inType, int inID, float inRotation) { }
-	public void SetMarkerScale(MarkerType inType, int inID, Vector3 inScale) { }
-	public void SetMarkerSprite(MarkerType inType, int inID, MarkerSprites inSprite) { }
-	public void SetMarkerOffScreenSprite(MarkerType inType, int inID, MarkerSprites inSprite) { }
-	public void SetMarkerState(MarkerType inType, MarkerStates inState, int inID) { }
-	public void SetMarkerAlwaysVisible(MarkerType inType, int inID, bool inVal) { }
-	public void SetMarkerRotateAway(MarkerType inType, int inID, bool inVal) { }
-	public void SetMarkerRotateAwayOffScreen(MarkerType inType, int inID, bool inVal) { }
+	public void SetMarkerLocation(MarkerType inType, int inID, Vector3 inLocation)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.Location = inLocation;
+	}
+	
+	public void SetMarkerRotation(MarkerType inType, int inID, float inRotation)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.Rotation = inRotation;
+	}
+	
+	public void SetMarkerScale(MarkerType inType, int inID, Vector3 inScale)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.Scale = inScale;
+	}
+	
+	public void SetMarkerSprite(MarkerType inType, int inID, MarkerSprites inSprite)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.Sprite = inSprite;
+	}
+	
+	public void SetMarkerOffScreenSprite(MarkerType inType, int inID, MarkerSprites inSprite)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.OffScreenSprite = inSprite;
+	}
+	
+	public void SetMarkerState(MarkerType inType, MarkerStates inState, int inID)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.State = inState;
+	}
+	
+	public void SetMarkerAlwaysVisible(MarkerType inType, int inID, bool inVal)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.AlwaysVisible = inVal;
+	}
+	
+	public void SetMarkerRotateAway(MarkerType inType, int inID, bool inVal)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.RotateAway = inVal;
+	}
+	
+	public void SetMarkerRotateAwayOffScreen(MarkerType inType, int inID, bool inVal)
+	{
+		MarkerData marker = getMarker(inType, inID);
+		if (marker != null) marker.RotateAwayOffScreen = inVal;
+	}
 }

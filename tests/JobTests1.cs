@@ -148,5 +148,16 @@ public class JobTests1 : GameTest
 		Assert.Equal(new Vector3(-100, 0.1f, 200), Host.Vehicle.transform.position); // the nearest restore point
 		Assert.Equal(MonitorJoint.JointState.STATE_INIT, part.myState);
 		Assert.Same(Host.Vehicle.transform, part.transform.parent);
+
+		Vector3 from = Host.Vehicle.transform.position; // the player's input drives the bike
+		Host.Axis("Vertical", 1);
+		Host.Wait(1);
+		Vector3 ahead = Host.Vehicle.transform.position;
+		Assert.True(ahead.z > from.z + 3, "not driven forward: " + ahead);
+		Host.Axis("Horizontal", 1);
+		Host.Wait(0.5f);
+		Assert.True(Host.Vehicle.transform.position.x > ahead.x + 1, "not turned right");
+		Host.Axis("Vertical", -1);
+		Assert.True(Host.Vehicle.breakableParts[1].GetComponentInChildren<LensFlare>().brightness > 0, "no brake light");
 	}
 }
