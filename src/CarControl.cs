@@ -19,25 +19,26 @@ public class CarControl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// While its wheels are down the vehicle turns by the steer input, up to 90 degrees a second
-	/// once rolling at 5 (the other way when backing up), speeds up along its forward by the motor
-	/// input up to top speed (backing up to half of it), slows by the brake, and rolls out slowly
-	/// without motor. Only the forward part of the body's velocity changes.
+	/// While its wheels are down the vehicle turns by the steer input, a full turn a second per unit
+	/// and at most 120 degrees a second, once rolling at 5 (the other way when backing up), speeds
+	/// up along its forward by the motor input up to top speed (backing up to half of it), slows by
+	/// the brake, and rolls out slowly without motor. The wheels grip: the body goes where it
+	/// faces, its rise or fall kept.
 	/// </summary>
 	public static void drive(Component inVehicle, float inMotor, float inSteer, float inBrake, float inTopSpeed)
 	{
 		Motorcycle_Controller mc = inVehicle.GetComponent<Motorcycle_Controller>();
 		Rigidbody body = inVehicle.rigidbody;
-		if (mc == null || body == null || !mc.isGrounded) return;
+		if (mc == null || body == null || !mc.isGrounded || body.velocity.y > 1f) return; // rising fast: launched off the ground
 
 		Transform t = inVehicle.transform;
 		float speed = Vector3.Dot(body.velocity, t.forward);
-		Vector3 sideways = body.velocity - t.forward * speed;
+		float rising = body.velocity.y;
 		t.Rotate(Vector3.up * Mathf.Clamp(inSteer * 360f, -120f, 120f) * Mathf.Clamp(speed / 5f, -1f, 1f) * Time.fixedDeltaTime);
 		speed = Mathf.Clamp(speed + inMotor * 10f * Time.fixedDeltaTime, Mathf.Min(speed, -inTopSpeed / 2f), Mathf.Max(speed, inTopSpeed));
 		float slowing = (inBrake * 20f + (inMotor == 0 ? 1f : 0f)) * Time.fixedDeltaTime;
 		speed -= Mathf.Clamp(speed, -slowing, slowing);
-		body.velocity = t.forward * speed + sideways;
+		body.velocity = t.forward * speed + Vector3.up * rising;
 	}
 
 	/// <summary>
