@@ -233,6 +233,10 @@ public class MooDetectRuleTests : GameTest
 		Assert.True(Moo_Detect.qualityHi);
 		Assert.Equal(4, PlayerPrefs.GetInt("quality", -1));
 		Assert.Equal(600f, CamEffects.currentCamera.farClipPlane);
+
+		detect.popUp(); // shown again, as in a later city: it measures anew
+		Engine.Run(100 / 60f);
+		Assert.True(detect.detectedHi.activeSelf);
 	}
 
 	[Fact]
