@@ -59,23 +59,10 @@ public class BikeControl : MonoBehaviour
 
 	/// <summary>
 	/// Restores broken parts; with toRestorePoint the bike is stopped and moved to the nearest
-	/// restore point.
+	/// restore point, as a car is (CarMain.resetVehicle).
 	/// </summary>
 	public void resetVehicle(bool toRestorePoint)
 	{
-		Motorcycle_Controller mc = GetComponent<Motorcycle_Controller>();
-		if (mc != null)
-			mc.restoreBreakables();
-
-		if (toRestorePoint)
-		{
-			if (rigidbody != null)
-			{
-				rigidbody.velocity = Vector3.zero;
-				rigidbody.angularVelocity = Vector3.zero;
-			}
-			if (LevelManager.getNearestRestorePoint(transform.position))
-				transform.position = LevelManager.lastRestorePoint;
-		}
+		CarMain.resetVehicle(this, toRestorePoint);
 	}
 }

@@ -59,19 +59,27 @@ public class CarMain : MonoBehaviour
 	/// </summary>
 	public void resetVehicle(bool toRestorePoint)
 	{
-		Motorcycle_Controller mc = GetComponent<Motorcycle_Controller>();
+		resetVehicle(this, toRestorePoint);
+	}
+
+	// The reset shared by cars and bikes.
+	public static void resetVehicle(Component inVehicle, bool toRestorePoint)
+	{
+		Motorcycle_Controller mc = inVehicle.GetComponent<Motorcycle_Controller>();
 		if (mc != null)
 			mc.restoreBreakables();
 
 		if (toRestorePoint)
 		{
-			if (rigidbody != null)
+			Rigidbody body = inVehicle.rigidbody;
+			if (body != null)
 			{
-				rigidbody.velocity = Vector3.zero;
-				rigidbody.angularVelocity = Vector3.zero;
+				body.velocity = Vector3.zero;
+				body.angularVelocity = Vector3.zero;
 			}
-			if (LevelManager.getNearestRestorePoint(transform.position))
-				transform.position = LevelManager.lastRestorePoint;
+			Transform t = inVehicle.transform;
+			if (LevelManager.getNearestRestorePoint(t.position))
+				t.position = LevelManager.lastRestorePoint;
 		}
 	}
 
