@@ -23,7 +23,7 @@ public class CarControl : MonoBehaviour
 	/// and at most 120 degrees a second, once rolling at 5 (the other way when backing up), speeds
 	/// up along its forward by the motor input up to top speed (backing up to half of it), slows by
 	/// the brake, and rolls out slowly without motor. The wheels grip: the body goes where it
-	/// faces, its rise or fall kept.
+	/// faces, its rise or fall kept, and what pushes it across its facing fades within two seconds.
 	/// </summary>
 	public static void drive(Component inVehicle, float inMotor, float inSteer, float inBrake, float inTopSpeed)
 	{
@@ -34,11 +34,12 @@ public class CarControl : MonoBehaviour
 		Transform t = inVehicle.transform;
 		float speed = Vector3.Dot(body.velocity, t.forward);
 		float rising = body.velocity.y;
+		Vector3 across = (body.velocity - t.forward * speed - Vector3.up * rising) * (1f - 1.5f * Time.fixedDeltaTime);
 		t.Rotate(Vector3.up * Mathf.Clamp(inSteer * 360f, -120f, 120f) * Mathf.Clamp(speed / 5f, -1f, 1f) * Time.fixedDeltaTime);
 		speed = Mathf.Clamp(speed + inMotor * 10f * Time.fixedDeltaTime, Mathf.Min(speed, -inTopSpeed / 2f), Mathf.Max(speed, inTopSpeed));
 		float slowing = (inBrake * 20f + (inMotor == 0 ? 1f : 0f)) * Time.fixedDeltaTime;
 		speed -= Mathf.Clamp(speed, -slowing, slowing);
-		body.velocity = t.forward * speed + Vector3.up * rising;
+		body.velocity = t.forward * speed + Vector3.up * rising + across;
 	}
 
 	/// <summary>

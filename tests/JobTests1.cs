@@ -159,5 +159,16 @@ public class JobTests1 : GameTest
 		Assert.True(Host.Vehicle.transform.position.x > ahead.x + 1, "not turned right");
 		Host.Axis("Vertical", -1);
 		Assert.True(Host.Vehicle.breakableParts[1].GetComponentInChildren<LensFlare>().brightness > 0, "no brake light");
+
+		Host.Axis("Horizontal", 0); // a trigger's push across the bike's facing carries it
+		Host.Axis("Vertical", 1);
+		Host.Move(0, 0, 0);
+		Host.Move(-80, 0, 0);
+		Host.Wait(1);
+		Host.Axis("Vertical", 0);
+		Assert.Null(Host.Enter("min_velo_1"));
+		Host.Wait(1);
+		Vector3 pushed = Host.Vehicle.transform.position;
+		Assert.True(pushed.z > 3 && Mathf.Abs(pushed.x + 90) < 1, "not carried along the trigger's forward: " + pushed);
 	}
 }
