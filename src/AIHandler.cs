@@ -403,7 +403,7 @@ public class AIHandler : MonoBehaviour {
 			if(_reverseTime <= -1){
 				_reverseTime = -1;
 				if(aggressiveDriving){
-					tryNewPath(reasonType.reverseFinished);
+					updateReason = reasonType.reverseFinished;
 				}
 				if(bikeScript){
 					bikeScript.currentGear = 0;
@@ -446,7 +446,7 @@ public class AIHandler : MonoBehaviour {
 			else if(obastacleLeft || obstacleRight){
 				 if(obastacleLeft && !obstacleRight){
 					if(fixHeadon){
-						WantedAngle = -speedAvoidSteer;
+						WantedAngle = speedAvoidSteer;
 						WantedBrake = speedAvoidBrake;
 					} else {
 						WantedBrake = speedAvoidBrake;	
@@ -586,7 +586,9 @@ public class AIHandler : MonoBehaviour {
 			// it blends in point2, weighting point2 by 0.6 within the near radius.
 			useAngle = ang1Shift * ang1 + ang2Shift * ang2;
 			
-			WantedAngle = useAngle;
+			// Steering set above to avoid an obstacle in front or to one side (at a head-on angle)
+			// is kept.
+			if(isReversing || !fixHeadon || !obstacleCombo || (obastacleLeft && obstacleRight)) WantedAngle = useAngle;
 			
 			if(aggressiveDriving && !isReversing && timeReverseOverCorner){
 				
@@ -825,7 +827,8 @@ public class AIHandler : MonoBehaviour {
 			if(aggressiveDriving){
 				transform.position = StoredDestination + Vector3.up;
 				transform.LookAt(point1);
-				doPoint = false;
+				doPoint = true;
+				forwardOverride = transform.forward;
 			}
 		}
 		if(doPoint){
@@ -901,14 +904,14 @@ public class AIHandler : MonoBehaviour {
 		NavAgent.Warp(_transform.position);
 		NavAgent.CalculatePath(StoredDestination, StoredPath);
 		
-		NavGPS.DrawLines = true;
+		if(NavGPS != null) NavGPS.DrawLines = true;
 		if(NavGPS != null && debugMode) NavGPS.SetDestination(StoredDestination);
 	}
 	
 	int recalcCount;
 	
 	void doLines(){
-		NavGPS.DrawLines = true;
+		if(NavGPS != null) NavGPS.DrawLines = true;
 		if(NavGPS != null && debugMode) NavGPS.SetDestination(StoredDestination);
 	}
 	
@@ -985,7 +988,7 @@ public class AIHandler : MonoBehaviour {
 			if(Mathf.Abs(offset) > 6){
 				offset = 6 * Mathf.Sign(offset);
 			}
-			point1 = transform.position + transform.right * offset +transform.forward * offset;
+			point1 = transform.position + transform.right * offset +transform.forward * Mathf.Abs(offset);
 		}
 	}
 }

@@ -95,14 +95,14 @@ public class CamSmoothFollow : MonoBehaviour {
 		if(Motorcycle_Controller.playerCar != null && Motorcycle_Controller.playerCar.regularChaseHeight != -1f){
 			return Motorcycle_Controller.playerCar.regularChaseHeight + m_camAdditionalHeight;			
 		}		
-		return m_camChaseHeight + m_camAdditionalHeight;
+		return m_camBaseChaseHeight + m_camAdditionalHeight;
 	}
 	
 	public float getLookHeight(){
 		if(Motorcycle_Controller.playerCar != null && Motorcycle_Controller.playerCar.regularLookHeight != -1f){
 			return Motorcycle_Controller.playerCar.regularLookHeight + m_camAdditionalHeight;
 		}		
-		return m_camLookheight  + m_camAdditionalHeight;
+		return m_camBaseLookHeight  + m_camAdditionalHeight;
 	}
 	
 	
@@ -155,6 +155,8 @@ public class CamSmoothFollow : MonoBehaviour {
 	public float height = 5.0f;
 	public float m_camChaseHeight      = 1.4444f;
 	public float m_camLookheight       = 1.4444f;
+	// The heights as set on the camera; updateDistances adds the extra height to these each time.
+	float m_camBaseChaseHeight, m_camBaseLookHeight;
 				 
 	public float m_defaultFOV         = 54.4f;
 	public float m_FOVSpeed           = 0.28f; 
@@ -170,11 +172,13 @@ public class CamSmoothFollow : MonoBehaviour {
 		startAngle        = _thisRigidBody.rotation.eulerAngles;
 		self              = this;
 		stuckInWater      = false;
+		m_camBaseChaseHeight = m_camChaseHeight;
+		m_camBaseLookHeight  = m_camLookheight;
 	}
 	
 	public static void shake(float inShakeTime = 0.24f, float inShakeMultiplier = 1f, bool preventOverwrite = false){
 		bool doShake = true;
-		if(preventOverwrite && Time.time > _shakeEndTime){
+		if(preventOverwrite && Time.time < _shakeEndTime){
 			doShake = false;
 		}
 		if(doShake){
@@ -405,7 +409,7 @@ public class CamSmoothFollow : MonoBehaviour {
 		shake += upsidedownval;
 		
 		if(portalUpdate){
-			_thisRigidBody.MoveRotation(Quaternion.Euler(new Vector3(rotator, pitchator, shake)));
+			_thisRigidBody.MoveRotation(Quaternion.Euler(new Vector3(pitchator, rotator, shake)));
 		}else{
 			_thisRigidBody.MoveRotation(Quaternion.Euler(new Vector3(lerpPitch, lerpYaw, shake)));
 		}

@@ -23,9 +23,9 @@ public class CarScaler : MonoBehaviour
     {
         if (scaleFactor < 1f)
         {
-            // Closes a quarter of the remaining gap per fixed step, scaled by four; it snaps to 1
-            // past 0.99 so the loop ends.
-            scaleFactor += ((1f - scaleFactor) * Time.fixedDeltaTime) * 4f;
+            // Closes four times the remaining gap per second of frame time; it snaps to 1 past 0.99
+            // so the loop ends.
+            scaleFactor += ((1f - scaleFactor) * Time.deltaTime) * 4f;
             if (scaleFactor > 0.99f)
             {
                 scaleFactor = 1;

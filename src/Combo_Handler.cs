@@ -203,6 +203,8 @@ public class Combo_Handler : MonoBehaviour {
 	/// </summary>
 	public void comboFinish(){
 		comboRunning = false;
+		runningStuntScore = 0;
+		numItems 		= 0;
 		timeSinceLastStunt = 0;
 		frontFlips 		= 0;
 		backFlips 		= 0;

@@ -85,10 +85,11 @@ public class FenceCollider : CObject
 	
 	bool bumbled = false;
 	bool startedWithRigidBody = false;
+	int startLayer;
 	
 	/// <summary>
-	/// Puts the fence back at its start pose. A rigidbody added by a hit is removed, and any
-	/// rigidbody that remains is made kinematic again.
+	/// Puts the fence back at its start pose and layer. A rigidbody added by a hit is removed, and
+	/// any rigidbody that remains is made kinematic again.
 	/// </summary>
 	public override void RestoreMe()
 	{
@@ -107,8 +108,9 @@ public class FenceCollider : CObject
 				rigidbody.constraints = 0;
 			if (rigidbody) 
 				rigidbody.interpolation = 0;
-			if (collider && m_alwaysEnabled) 
+			if (collider && !m_alwaysEnabled) 
 				collider.isTrigger = true;
+			gameObject.layer = startLayer;
 			
 			bumbled = false;
 		}
@@ -124,6 +126,7 @@ public class FenceCollider : CObject
 	{
 		if (rigidbody)
 			startedWithRigidBody = true;
+		startLayer = gameObject.layer;
 		
 		pendingHit = false;
 		base.Start();

@@ -318,7 +318,7 @@ public class GameManager : MonoBehaviour {
 
 	public void unHideAllPrefabs()
 	{
-		foreach (GameObject item in activeUIPrefabs)
+		foreach (GameObject item in hiddenPrefabs)
 		{
 			item.SetActive(true);
 		}
@@ -428,6 +428,7 @@ public class GameManager : MonoBehaviour {
 			Screen_Manager.Instance.GotoGame(); 
 			StateManager.levelLoaded = true;
 			break;
+		case "scene_Debug":
 		case "scene_Main":
 			GoogleAnalytics.Instance.LogScreen("Menu");
 			this.displayPrefab (Rooter.self.MainMenu_Prefab);

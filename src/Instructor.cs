@@ -188,6 +188,7 @@ public class Instructor : MonoBehaviour
 				{
 					distanceDriven += this_drive;
 				}
+				lastPos = thisPos;
 				
 				// Flushes whenever the distance crosses a 100-unit boundary, e.g. from 1199.5 to
 				// 1200.3.
@@ -304,7 +305,6 @@ public class Instructor : MonoBehaviour
 				{
 					
 					lastDistance = distanceDriven;
-					lastPos = Motorcycle_Controller.playerCar.transform.position;
 					lastNosCount = coinCount;
 					lastNosCount1 = nosCount1;
 					lastNosCount3 = nosCount3;

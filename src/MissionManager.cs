@@ -170,7 +170,7 @@ public class MissionManager : MonoBehaviour {
         // Puts the camera 10 units behind and 4 above the player car, and launches the car forward
         // at 5 with no spin.
         CamSmoothFollow.self.transform.position = (Motorcycle_Controller.playerCar.transform.position - Motorcycle_Controller.playerCar.transform.forward * 10 + Vector3.up * 4);
-        CamSmoothFollow.self.transform.LookAt(CamSmoothFollow.self.transform);
+        CamSmoothFollow.self.transform.LookAt(Motorcycle_Controller.playerCar.transform);
         Motorcycle_Controller.playerCar.body.velocity = Motorcycle_Controller.playerCar.transform.forward * 5;
         Motorcycle_Controller.playerCar.body.angularVelocity = Vector3.zero;
         Motorcycle_Controller.playerCar.nativeRestore();

@@ -296,8 +296,7 @@ public class MissionStarter : MonoBehaviour
 
         if (goTimer != -1)
         {
-            // The timer advances twice per frame while the banner runs, so the 5 second limit (1 s
-            // delay plus 4 s animation) passes in about half that real time.
+            // The 5 second limit is a 1 s delay plus 4 s of animation.
             goTimer += Time.deltaTime;
             float extraDelay = 1.0f;
 
@@ -308,8 +307,6 @@ public class MissionStarter : MonoBehaviour
             }
             else
             {
-                goTimer += Time.deltaTime;
-
                 if (goTimer > extraDelay)
                 {
                     // After the 1 s delay, animVal goes 0 to 1 over the next 4 timer units and

@@ -72,7 +72,7 @@ public class MonitorJoint : MonoBehaviour
         {
             hasLight = true;
             myFlare = GetComponentInChildren<LensFlare>();
-            initialIntensity = myFlare.brightness;
+            if (myFlare != null) initialIntensity = myFlare.brightness;
         }
 
     }

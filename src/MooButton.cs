@@ -62,8 +62,7 @@ public class MooButton : MooBase {
                 }
                 else
                 {
-                    // The int is sent with functionString, not intFunctionString.
-                    go.SendMessage(functionString, intVal, SendMessageOptions.DontRequireReceiver);
+                    go.SendMessage(intFunctionString, intVal, SendMessageOptions.DontRequireReceiver);
                 }
             }
             else

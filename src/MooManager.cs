@@ -10,7 +10,7 @@ public class MooManager : MonoBehaviour {
     public List<MooMenu> menuStack = new List<MooMenu>();
 
     /// <summary>
-    /// True when any known menu asks to hide the HUD, whether or not it is open.
+    /// True when an open menu asks to hide the HUD.
     /// </summary>
     public static bool hideHUD
     {
@@ -18,11 +18,11 @@ public class MooManager : MonoBehaviour {
         {
             if (self == null) { return false; }
 
-            for (int i = 0; i < self.menuList.Count; i++)
+            for (int i = 0; i < self.menuStack.Count; i++)
             {
-                if (self.menuList[i] != null)
+                if (self.menuStack[i] != null)
                 {
-                    if (self.menuList[i].hideHUD) { return true; }
+                    if (self.menuStack[i].hideHUD) { return true; }
                 }
             }
 

@@ -94,7 +94,8 @@ public class MooMenu : MonoBehaviour
     private void checkSubComponents()
     {
         // Only direct children are scanned; a clickguard, ad holder or MooBase nested deeper is
-        // not found.
+        // not found. A repeat scan collects the children anew.
+        notifyComponents.Clear();
         foreach (Transform trans in gameObject.transform)
         {
 
@@ -123,8 +124,6 @@ public class MooMenu : MonoBehaviour
             MooBase d = trans.GetComponent<MooBase>();
             if (d != null)
             {
-                // Nothing clears this list, so a repeat scan adds the same components again and
-                // they get notified more than once.
                 notifyComponents.Add(d);
             }
         }
@@ -159,6 +158,11 @@ public class MooMenu : MonoBehaviour
 		{
 			lastTweenie = Tweenie.makeTweenie();
             lastTweenie.tween(start * 100f, end * 100f, scaleCallback, false, scaleSpeed);
+		}
+		else
+		{
+			// With animation switched off the menu takes its end scale at once.
+			scaleCallback(end * 100f);
 		}
 	}
 	

@@ -37,8 +37,8 @@ public class Moo_Detect : MooMenu
 	
 	public override void safeUpdate()
 	{
-		// The slider fills over 180 frames, but measuring stops at 90, so it shows at most half.
-		float nowValue = framesCounted / 180f;
+		// The slider fills over the 90 measured frames.
+		float nowValue = framesCounted / 90f;
 		
 		mySlider.value = nowValue;
 		
@@ -137,11 +137,11 @@ public class Moo_Detect : MooMenu
     {
         if (pendingQualitycache != -1)
         {
-            // Only high quality is actually reapplied; for low, this just logs.
+            // Reapplies the cached quality, which also clears the cache.
             if (pendingQualitycache == 1)
                 setQuality(true);
             else
-                Debug.Log("Restoring quality to LOW");
+                setQuality(false);
         }
     }
 

@@ -67,7 +67,7 @@ public class RaceManager : MonoBehaviour
 		
 		// Puts the camera 10 units behind the player and 4 units up before the start menu appears.
 		CamSmoothFollow.self.transform.position = Motorcycle_Controller.playerCar.transform.position - (Motorcycle_Controller.playerCar.transform.forward * 10) + (Vector3.up * 4);
-		CamSmoothFollow.self.transform.LookAt(CamSmoothFollow.self.transform);
+		CamSmoothFollow.self.transform.LookAt(Motorcycle_Controller.playerCar.transform);
 		
 		Motorcycle_Controller.playerCar.body.velocity = Vector3.zero;
 		Motorcycle_Controller.playerCar.body.angularVelocity = Vector3.zero;
@@ -203,10 +203,9 @@ public class RaceManager : MonoBehaviour
 	private static void randomiseNonPlayerCharacters()
 	{
 		for (int i=0; i<20; i++) {
-			// For values strictly between 0 and 1, value*6-1 lies in (-1,5) and truncates to 0..4,
-			// so a and b fall in 1..5 and slot 0 keeps the player's character.
-			int a = 1 + (int)((float)(UnityEngine.Random.value * NUM_NONBONUS_CHARACTERS)-1.0f);
-			int b = 1 + (int)((float)(UnityEngine.Random.value * NUM_NONBONUS_CHARACTERS)-1.0f);
+			// a and b fall in 1..5, each equally likely, so slot 0 keeps the player's character.
+			int a = UnityEngine.Random.Range(1, NUM_NONBONUS_CHARACTERS);
+			int b = UnityEngine.Random.Range(1, NUM_NONBONUS_CHARACTERS);
 
 			swapCompetitors (a, b);
 		}

@@ -208,8 +208,7 @@ public class Screen_Manager : MonoBehaviour {
 		}
 		
 		IAS_Manager.Instance.ResetMainBanners(-1);
-		// Always loads the stunt city, whichever SCENE_NAME_CITY was just set.
-		GameManager.Instance.loadScene( SCENE_NAME_STUNTCITY );
+		GameManager.Instance.loadScene( SCENE_NAME_CITY );
 	}
 	
 	public void GotoGame()
@@ -307,9 +306,7 @@ public class Screen_Manager : MonoBehaviour {
 	{
 		if (debugTimer > 0)
 		{
-			// Uses the fixed step instead of the frame time, so the countdown speed is tied to the
-			// frame rate.
-			debugTimer -= Time.fixedDeltaTime;
+			debugTimer -= Time.deltaTime;
 			
 			if (debugTimer <= 0)
 			{
