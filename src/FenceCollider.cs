@@ -108,8 +108,9 @@ public class FenceCollider : CObject
 				rigidbody.constraints = 0;
 			if (rigidbody) 
 				rigidbody.interpolation = 0;
-			if (collider && !m_alwaysEnabled) 
-				collider.isTrigger = true;
+			// Solid while the player is near, as stateChanged leaves it.
+			if (collider) 
+				collider.isTrigger = !nearPlayerCached;
 			gameObject.layer = startLayer;
 			
 			bumbled = false;

@@ -10,7 +10,7 @@ public class MooManager : MonoBehaviour {
     public List<MooMenu> menuStack = new List<MooMenu>();
 
     /// <summary>
-    /// True when an open menu asks to hide the HUD.
+    /// True when a known menu that is open (not down) asks to hide the HUD.
     /// </summary>
     public static bool hideHUD
     {
@@ -18,11 +18,11 @@ public class MooManager : MonoBehaviour {
         {
             if (self == null) { return false; }
 
-            for (int i = 0; i < self.menuStack.Count; i++)
+            for (int i = 0; i < self.menuList.Count; i++)
             {
-                if (self.menuStack[i] != null)
+                if (self.menuList[i] != null)
                 {
-                    if (self.menuStack[i].hideHUD) { return true; }
+                    if (self.menuList[i].hideHUD && self.menuList[i].state != MooMenu.stateType.state_down) { return true; }
                 }
             }
 

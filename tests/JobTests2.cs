@@ -9,7 +9,7 @@ using Xunit;
 public class JobTests2 : GameTest
 {
 	// Boot to play: the loading screen, the city, the quality check answered yes (or no).
-	static void Play(string answer = "btn_yes")
+	internal static void Play(string answer = "btn_yes")
 	{
 		Scenes.Register();
 		Application.LoadLevel(0);

@@ -9,6 +9,8 @@ using Xunit;
 public class TestMenu : MooMenu
 {
 	public List<string> pressed = new List<string>();
+	public List<int> cars = new List<int>();
+	void setCar(int car) { cars.Add(car); }
 	public override void safeStart() { }
 	public override void safeUpdate() { }
 	public override void buttonPressed(string inString) { pressed.Add(inString); }
@@ -75,6 +77,28 @@ public class MooMenuRuleTests : GameTest
 		Assert.Equal(MooMenu.stateType.state_down, a.state);
 		Assert.False(a.gameObject.activeSelf);
 		Assert.Equal(new[] { "poppingDown", "down" }, part.heard.Distinct());
+
+		part.heard.Clear(); // opened again (taken off the stack first): its parts are told once each
+		MooManager.show("menu_a");
+		Engine.Run(0.5f);
+		Assert.Equal(new[] { "down", "down", "poppingUp", "up" }, part.heard);
+	}
+
+	[Fact]
+	public void WithAnimationSwitchedOffAMenuOpensAndClosesAtOnce_OnlyAnOpenMenuHidesTheHUD()
+	{
+		Build();
+		MooMenu.doAnimation = false;
+		b.hideHUD = true;
+		Assert.False(MooManager.hideHUD);
+		MooManager.show("menu_b");
+		Engine.Frame();
+		Assert.Equal(MooMenu.stateType.state_up, b.state);
+		Assert.True(MooManager.hideHUD);
+		b.popDown();
+		Engine.Frame();
+		Assert.Equal(MooMenu.stateType.state_down, b.state);
+		Assert.False(MooManager.hideHUD);
 	}
 
 	[Fact]
@@ -126,7 +150,7 @@ public class MooMenuRuleTests : GameTest
 	public void ButtonsGoToTheirTarget_GlobalNamesToScreenManager_ElseUpToTheNearestMenu()
 	{
 		TestMenu outer = null, inner = null;
-		MooButton toTarget = null, global = null, upward = null;
+		MooButton toTarget = null, global = null, upward = null, upwardInt = null;
 		MaterialSwitcher switcher = null;
 		Scene(() =>
 		{
@@ -140,6 +164,9 @@ public class MooMenuRuleTests : GameTest
 			panel.transform.parent = inner.transform;
 			upward = Make<MooButton>("btn_up", panel.transform);
 			upward.myString = "btn_go";
+			upwardInt = Make<MooButton>("btn_up_int", panel.transform);
+			upwardInt.useString = false;
+			upwardInt.myInt = 3;
 			global = Make<MooButton>("btn_global", panel.transform);
 			global.myString = "global_minimap";
 			toTarget = Make<MooButton>("btn_target", panel.transform);
@@ -148,9 +175,11 @@ public class MooMenuRuleTests : GameTest
 		});
 
 		upward.gameObject.SendMessage("OnClick");
+		upwardInt.gameObject.SendMessage("OnClick");
 		global.gameObject.SendMessage("OnClick");
 		toTarget.gameObject.SendMessage("OnClick");
 		Assert.Equal(new[] { "btn_go" }, inner.pressed);
+		Assert.Equal(new[] { 3 }, inner.cars);
 		Assert.Equal(new[] { "btn_there" }, outer.pressed);
 		Assert.True(switcher.switcherEnabled);
 	}

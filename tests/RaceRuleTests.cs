@@ -102,5 +102,11 @@ public class ComboRuleTests : GameTest
 		Engine.Frame();
 		Assert.Equal("100.00 + 2.00", combo.bonusNumber.text);
 		Assert.Equal("Smash x 1 then\n" + TT.blue("Jump"), combo.bonusText.text);
+
+		Engine.Run(2.5f); // a hit starts the next one, from zero too
+		combo.addHit();
+		combo.stuntRegister("Jump", 1f);
+		Engine.Frame();
+		Assert.Equal("100.00 + 1.00", combo.bonusNumber.text);
 	}
 }

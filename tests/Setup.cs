@@ -37,6 +37,17 @@ public abstract class GameTest
 		Engine.Frame();
 	}
 
+	// What the game writes to the console while it runs.
+	protected static string Logged(Action run)
+	{
+		var log = new System.IO.StringWriter();
+		System.IO.TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try { run(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
+	}
+
 	protected static T Make<T>(string name, Transform parent = null) where T : Component
 	{
 		var go = new GameObject(name);

@@ -1,4 +1,4 @@
-// Rules of StateManager's flags and gates.
+// Rules of StateManager's flags and gates, and of loading a scene.
 using System;
 using UnityEngine;
 using Xunit;
@@ -107,5 +107,26 @@ public class StateManagerRuleTests : GameTest
 		Assert.Equal(2, StateManager.doMusic);
 		Assert.False(StateManager.shouldThingsTick); // garage without its camera
 		GameManager.playerInGarage = false;
+	}
+}
+
+public class LoadingRuleTests : GameTest
+{
+	[Fact]
+	public void TheDebugSceneEndsOnTheMainMenu_TheDriftCityLoadsItsOwnScene()
+	{
+		Scenes.Register();
+		Application.RegisterScene(Screen_Manager.SCENE_NAME_DRIFTCITY, () => { });
+		Application.LoadLevel(0);
+		Host.Wait(2);
+		GameManager.Instance.loadScene(Screen_Manager.SCENE_NAME_DEBUG); // loads the main scene
+		Host.Wait(1);
+		Assert.Equal(Screen_Manager.SCENE_NAME_MAIN, Application.loadedLevelName);
+		Assert.True(Rooter.self.MainMenu_Prefab.activeSelf, "no main menu");
+		Assert.False(StateManager._currentlyLoading);
+
+		Screen_Manager.Instance.GotoLoading(false);
+		Host.Wait(1);
+		Assert.Equal(Screen_Manager.SCENE_NAME_DRIFTCITY, Application.loadedLevelName);
 	}
 }

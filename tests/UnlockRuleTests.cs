@@ -139,6 +139,11 @@ public class UnlockRuleTests : GameTest
 			Assert.Equal(101, Instructor.distanceDriven);
 			string saved = File.ReadAllLines(file).Single(l => l.Contains("distance_driven")).Split('\t')[2];
 			Assert.Equal(101, float.Parse(saved, CultureInfo.InvariantCulture));
+
+			Moo_MissionStart.doingIntro = true; // held back, a move still counts once
+			DriveTo(82);
+			Instructor.forceCheck();
+			Assert.Equal(104, Instructor.distanceDriven);
 		}
 		finally { File.Delete(file); }
 	}
