@@ -89,6 +89,9 @@ public class JobTests1 : GameTest
 		Assert.True(Host.Click("btn_eval_close"));
 		Host.Wait(1.5f);
 		Assert.False(Object.FindObjectsOfType<ClickyUnlocky>().Single(c => c.myCarID == 1).subObject.activeSelf); // level select shows it open
+		Assert.True(Host.Click("vs0"));
+		Host.Wait(8.5f); // untouched, the briefing starts play by itself
+		Assert.Equal(MissionHandler.MissionState.state_get_contraband, MissionManager.currentMission.currentState);
 	}
 
 	[Fact]
