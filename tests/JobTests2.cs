@@ -1,7 +1,5 @@
 // Jobs 9 to 17 of JOBS.md, each run from the start (example/): boot to play, then driven as a user would.
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -109,12 +107,7 @@ public class JobTests2 : GameTest
 		Assert.False(back.activeSelf, "no did not close it");
 
 		Host.Key(KeyCode.Escape);
-		var log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try { Host.Click("backscreen_rate"); }
-		finally { Console.SetOut(console); }
-		Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.example.game", log.ToString());
+		Assert.Contains("OpenURL: http://play.google.com/store/apps/details?id=com.example.game", Logged(() => Host.Click("backscreen_rate")));
 		Assert.False(Application.quitRequested);
 		Host.Click("backscreen_yes");
 		Assert.True(Application.quitRequested);
