@@ -611,11 +611,11 @@ public class Motorcycle_Controller : MonoBehaviour
 		{
 		get
 			{
-			// Airborne the raw speeds are summed, then scaled by 100 like the percentages and
-			// clamped; grounded sums the percentages, each already clamped.
+			// Airborne the raw speeds are summed before clamping, so any combined speed of 1 or
+			// more saturates; grounded uses the normalized percentages instead.
 			if(isAllUnGrounded)
 				{
-				return Mathf.Clamp01(Mathf.Abs(getForwardSpeed() + getVerticalSpeed()) / 100f);
+				return Mathf.Clamp01(Mathf.Abs(getForwardSpeed() + getVerticalSpeed()));
 				}
 			else
 				{

@@ -50,16 +50,20 @@ public class DrivingRuleTests : GameTest
 	}
 
 	[Fact]
-	public void AFlyingVehicleLiftsOnlyAtSpeed()
+	public void AFlyingVehicleKeepsLiftAtItsOwnSpeedAndJumpCutsTheEngine()
 	{
 		JobTests2.Play();
 		foreach (string button in new[] { "global_garage", "btn_prev", "btn_playcar" }) Host.Click(button); // the hover car
 		Host.Wait(0.5f);
 		Motorcycle_Controller car = Host.Vehicle;
 		car.transform.position = new Vector3(0, 20, 0);
-		car.rigidbody.velocity = car.transform.forward * 2;
+		car.rigidbody.velocity = car.transform.forward * 10;
 		Host.Wait(0.1f);
-		Assert.Equal(0f, car.currentPitchPercent);
+		Assert.Equal(1f, car.currentPitchPercent);
+		Assert.True(car.engineTargetPercent > 0.5f);
+		Host.Axis("Jump", 1);
+		Host.Wait(0.1f);
+		Assert.True(car.engineTargetValue < 0.5f);
 	}
 
 	[Fact]
