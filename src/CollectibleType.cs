@@ -7,5 +7,5 @@ public static class CollectibleType
 	public const int goldColl = 1;
 	public const int redColl = 2;
 	public const int greenColl = 3;
-	public const int browColl = 4;
+	public const int brownColl = 4;
 }

@@ -74,7 +74,7 @@ public class GameManager : MonoBehaviour {
 	private static float interstitialDefaultTime = 180f; //Value that is copied onto the above WHEN the ad is shown. NOT used to randomise it
 
 	//Loading
-	public AsyncOperation ass;
+	public AsyncOperation loadOperation;
 	public static GameObject lastCar;
 	public float adWaitTime = 2;
     //Cached prefabs
@@ -112,7 +112,7 @@ public class GameManager : MonoBehaviour {
 	
 	void Start () {
 		DestroyPreview();
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 
 		int totalPlays = PlayerPrefs.GetInt("totalplays");
@@ -302,13 +302,13 @@ public class GameManager : MonoBehaviour {
 	
 	public void hideLastPrefab()
 	{
-		int umm = activeUIPrefabs.Count-1;
-		if (umm >= 0)
+		int lastIndex = activeUIPrefabs.Count-1;
+		if (lastIndex >= 0)
 		{
 			//Remove it from view
-			activeUIPrefabs[umm].SetActive(false);
+			activeUIPrefabs[lastIndex].SetActive(false);
 			//Remove it from the list
-			activeUIPrefabs.RemoveAt(umm);
+			activeUIPrefabs.RemoveAt(lastIndex);
 		}
 		else
 		{
@@ -393,15 +393,15 @@ public class GameManager : MonoBehaviour {
 
 		}else if(levelName == "scene_TheCity" || levelName == "scene_TheCrazy"){
 			//Load the level async (used for busier scenes)
-			ass = Application.LoadLevelAsync(levelName);
-			while(!ass.isDone){
-				yield return ass;
+			loadOperation = Application.LoadLevelAsync(levelName);
+			while(!loadOperation.isDone){
+				yield return loadOperation;
 			}
 		}else{
 			//Synchronous load (half-time)
 			Application.LoadLevel(levelName);
 		}
-		ass=null;
+		loadOperation=null;
 		yield return null;
 
 		//Remove all the prefabs (the loading screen!)

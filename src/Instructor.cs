@@ -20,8 +20,8 @@ public class Instructor : MonoBehaviour
 	private bool firstFrame;
 	private float lastDistance;
 	private int lastNosCount;
-	private int lastNosCount1;
-	private int lastNosCount3;
+	private int lastGoldCount;
+	private int lastGreenCount;
 
 	private int _lastNumCompletedMissions;
 	
@@ -192,10 +192,10 @@ public class Instructor : MonoBehaviour
 				
 				// Flushes whenever the distance crosses a 100-unit boundary, e.g. from 1199.5 to
 				// 1200.3.
-				int div1 = Mathf.FloorToInt(distanceDriven / 100);
-				int div2 = Mathf.FloorToInt(lastDistance / 100);
+				int hundreds = Mathf.FloorToInt(distanceDriven / 100);
+				int lastHundreds = Mathf.FloorToInt(lastDistance / 100);
 				
-				if(div1 > div2)
+				if(hundreds > lastHundreds)
 				{
 					saveDistanceDriven();
 				}
@@ -236,12 +236,12 @@ public class Instructor : MonoBehaviour
 				}
 				
 				NO2Max = CollectyCoin.getNumCoins(CollectibleType.normalColl, false);
-				int nosCount0 = CollectyCoin.numCompleteMissions;
+				int numCompletedMissions = CollectyCoin.numCompleteMissions;
 				int coinCount = CollectyCoin.getNumCollectedCoins(CollectibleType.normalColl);
-				int nosCount1 = CollectyCoin.getNumCollectedCoins(CollectibleType.goldColl);
-				int nosCount2 = CollectyCoin.getNumCollectedCoins(CollectibleType.redColl);
-				int nosCount3 = CollectyCoin.getNumCollectedCoins(CollectibleType.greenColl);
-				int nosCount4 = CollectyCoin.getNumCollectedCoins(CollectibleType.browColl);
+				int goldCount = CollectyCoin.getNumCollectedCoins(CollectibleType.goldColl);
+				int redCount = CollectyCoin.getNumCollectedCoins(CollectibleType.redColl);
+				int greenCount = CollectyCoin.getNumCollectedCoins(CollectibleType.greenColl);
+				int brownCount = CollectyCoin.getNumCollectedCoins(CollectibleType.brownColl);
 				// In non-chase missions the label shows both teams' scores out of the number of
 				// pickups. It is rebuilt only when the summed score changes.
 				if(MissionManager.currentMission != null  &&  !MissionManager.currentMission.chaseMode)
@@ -293,8 +293,8 @@ public class Instructor : MonoBehaviour
 					{
 						checkUnlocks(coinCount, lastNosCount,
 						             distanceDriven, lastDistance,
-						             nosCount1, nosCount2, nosCount3, nosCount4,
-						             nosCount0, _lastNumCompletedMissions
+						             goldCount, redCount, greenCount, brownCount,
+						             numCompletedMissions, _lastNumCompletedMissions
 						             );
 					}
 					firstFrame = false;
@@ -306,9 +306,9 @@ public class Instructor : MonoBehaviour
 					
 					lastDistance = distanceDriven;
 					lastNosCount = coinCount;
-					lastNosCount1 = nosCount1;
-					lastNosCount3 = nosCount3;
-					_lastNumCompletedMissions = nosCount0;
+					lastGoldCount = goldCount;
+					lastGreenCount = greenCount;
+					_lastNumCompletedMissions = numCompletedMissions;
 				}
 			}
 			
@@ -333,7 +333,7 @@ public class Instructor : MonoBehaviour
 	/// collectibles; the others count normal ones.
 	/// </summary>
 	bool checkUnlocks(int inCoins, int inLastCoins, float inDistance, float inLastDistance,
-	                  int nosCount1, int nosCount2, int nosCount3, int nosCount4,
+	                  int goldCount, int redCount, int greenCount, int brownCount,
 	                  int numCompletedMissions, int lastNumCompletedMissions)
 	{
 		bool didUnlock = false;
@@ -366,7 +366,7 @@ public class Instructor : MonoBehaviour
 			didUnlock = true;
 		}
 		
-		if(!doneUnlock3 && isCarUnlocked(3, nosCount1, inDistance) && !isCarUnlocked(3, lastNosCount1, inLastDistance))
+		if(!doneUnlock3 && isCarUnlocked(3, goldCount, inDistance) && !isCarUnlocked(3, lastGoldCount, inLastDistance))
 		{
 			doneUnlock3 = true;
 			
@@ -405,7 +405,7 @@ public class Instructor : MonoBehaviour
 			didUnlock = true;
 		}
 		
-		if(!doneUnlock6 && isCarUnlocked(6, nosCount3, inDistance) && !isCarUnlocked(6, lastNosCount3, inLastDistance))
+		if(!doneUnlock6 && isCarUnlocked(6, greenCount, inDistance) && !isCarUnlocked(6, lastGreenCount, inLastDistance))
 		{
 			doneUnlock6 = true;
 			

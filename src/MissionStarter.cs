@@ -11,7 +11,7 @@ public class MissionStarter : MonoBehaviour
     public static MissionStarter self;
 
     private static MissionHandler _currentMission;
-    public static MissionHandler currentMisison { get { return _currentMission; } }
+    public static MissionHandler currentMission { get { return _currentMission; } }
 
     static CStartPlayer targetPerson;
 
@@ -136,7 +136,7 @@ public class MissionStarter : MonoBehaviour
 
     void Update()
     {
-        if (currentMisison == null) { return; }
+        if (currentMission == null) { return; }
         if (targetPerson == null) { return; }
 
 
@@ -156,31 +156,31 @@ public class MissionStarter : MonoBehaviour
 
         bool getHot = false;
 
-        if (currentMisison != null)
+        if (currentMission != null)
         {
             // In chase mode the cargo sprites stay hidden in the get/got states; the health bars
             // are shown instead.
-            if (!(currentMisison.chaseMode && (currentMisison.currentState == MissionHandler.MissionState.state_got_contraband || currentMisison.currentState == MissionHandler.MissionState.state_get_contraband)))
+            if (!(currentMission.chaseMode && (currentMission.currentState == MissionHandler.MissionState.state_got_contraband || currentMission.currentState == MissionHandler.MissionState.state_get_contraband)))
             {
                 if (!Moo_Eval.doingEval)
                 {
-                    if (currentMisison.currentState == MissionHandler.MissionState.state_got_contraband)
+                    if (currentMission.currentState == MissionHandler.MissionState.state_got_contraband)
                     {
                         if (Motorcycle_Controller.playerCar != null && Motorcycle_Controller.playerCar.isBearer)
                         {
                             gothot = true; //you got it!
                         }
-                        else if (currentMisison.bearer != null && currentMisison.bearer.isPlayerTeam)
+                        else if (currentMission.bearer != null && currentMission.bearer.isPlayerTeam)
                         {
                             gotteamie = true; //teammate has it?
                         }
-                        else if (currentMisison.bearer != null && !currentMisison.bearer.isPlayerTeam)
+                        else if (currentMission.bearer != null && !currentMission.bearer.isPlayerTeam)
                         {
                             gotenemy = true; //other team has it!
                         }
                         
                     }
-                    else if (currentMisison.currentState == MissionHandler.MissionState.state_get_contraband)
+                    else if (currentMission.currentState == MissionHandler.MissionState.state_get_contraband)
                     {
                         getHot = true; //go get it!
                     }
@@ -198,13 +198,13 @@ public class MissionStarter : MonoBehaviour
         if (getContraSprite.activeSelf != getHot)           { getContraSprite.SetActive(getHot);            done = true;}
 
         #region chase
-        if (currentMisison.chaseMode)
+        if (currentMission.chaseMode)
         {
-            if (currentMisison.currentState == MissionHandler.MissionState.state_got_contraband || currentMisison.currentState == MissionHandler.MissionState.state_get_contraband)
+            if (currentMission.currentState == MissionHandler.MissionState.state_got_contraband || currentMission.currentState == MissionHandler.MissionState.state_get_contraband)
             {
                 if (!Moo_Eval.doingEval)
                 {
-                    Motorcycle_Controller tCar = currentMisison.getFirstAICar();
+                    Motorcycle_Controller tCar = currentMission.getFirstAICar();
                     if (tCar != null && tCar.carHealth > 0)
                     {
                         // Bars turn red at or below 0.2 health; a dead or missing car hides its
@@ -226,7 +226,7 @@ public class MissionStarter : MonoBehaviour
 
 
 
-                    Motorcycle_Controller tCarTwo = currentMisison.getSecondAICar();
+                    Motorcycle_Controller tCarTwo = currentMission.getSecondAICar();
                     if (tCarTwo != null && tCarTwo.carHealth > 0)
                     {
                         if (tCarTwo.carHealth > 0.2f) { enemyHealthBar2.foregroundWidget.color = Color.white; }
@@ -363,7 +363,7 @@ public class MissionStarter : MonoBehaviour
             {
                 startObject.SetActive(true);
                 // Shows stars earned out of a fixed 4.
-                infoLabel.text = "Completed: " + TT.blue(currentMisison.numStars) + "/" + TT.blue(4);
+                infoLabel.text = "Completed: " + TT.blue(currentMission.numStars) + "/" + TT.blue(4);
 
                 arrowObject.SetActive(false);
                 dotObject.gameObject.SetActive(false);
@@ -381,17 +381,15 @@ public class MissionStarter : MonoBehaviour
                 {
                     infoLabel.text = "Pull over to begin!";
 
-                    MinimapManager.MarkerSprites mark = currentMisison.getMarkerSprite();
+                    sub_star_on[0].SetActive(currentMission.star1);
+                    sub_star_on[1].SetActive(currentMission.star2);
+                    sub_star_on[2].SetActive(currentMission.star3);
+                    sub_star_on[3].SetActive(currentMission.star4);
 
-                    sub_star_on[0].SetActive(currentMisison.star1);
-                    sub_star_on[1].SetActive(currentMisison.star2);
-                    sub_star_on[2].SetActive(currentMisison.star3);
-                    sub_star_on[3].SetActive(currentMisison.star4);
-
-                    sub_star_off[0].SetActive(!currentMisison.star1);
-                    sub_star_off[1].SetActive(!currentMisison.star2);
-                    sub_star_off[2].SetActive(!currentMisison.star3);
-                    sub_star_off[3].SetActive(!currentMisison.star4);
+                    sub_star_off[0].SetActive(!currentMission.star1);
+                    sub_star_off[1].SetActive(!currentMission.star2);
+                    sub_star_off[2].SetActive(!currentMission.star3);
+                    sub_star_off[3].SetActive(!currentMission.star4);
 
                     
 
@@ -416,7 +414,7 @@ public class MissionStarter : MonoBehaviour
 
             // Distance is scaled so 100 units maps to 1, then shaped by the curve and cubed; 50
             // units gives 0.125 before the curve.
-            float uh = Mathf.Clamp01(distAmt * 0.01f);
+            float distFactor = Mathf.Clamp01(distAmt * 0.01f);
 
 
 
@@ -424,15 +422,15 @@ public class MissionStarter : MonoBehaviour
 
 
 
-            uh = Mathf.Clamp01(superPosition.Evaluate(uh));
-            uh = Mathf.Clamp01(uh * uh * uh);
+            distFactor = Mathf.Clamp01(superPosition.Evaluate(distFactor));
+            distFactor = Mathf.Clamp01(distFactor * distFactor * distFactor);
 
 
-            previewSprite.transform.localScale = (1.0f - uh) * Vector3.one;
+            previewSprite.transform.localScale = (1.0f - distFactor) * Vector3.one;
 
 
 
-            int newMargin = Mathf.FloorToInt(uh * 1000);
+            int newMargin = Mathf.FloorToInt(distFactor * 1000);
             newMargin = Mathf.Clamp(newMargin, 5, 24);
 
             // The margin computed above is overridden, so the dot always anchors with zero margin.
@@ -446,7 +444,7 @@ public class MissionStarter : MonoBehaviour
             // Points the arrow toward the screen centre; 57.29578 converts radians to degrees.
             arrowObject.transform.localEulerAngles = (Vector3.forward * Mathf.Atan2(-dotObject.transform.position.y, -dotObject.transform.position.x) * 57.29578f);
 
-            float upS = uh * 4000;
+            float upS = distFactor * 4000;
             // The arrow scale is held between 0.28 and 1.
             upS = Mathf.Clamp(upS, 0.28f, 1f);
             arrowObject.transform.localScale = Vector3.one * upS;

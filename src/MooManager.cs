@@ -124,18 +124,18 @@ public class MooManager : MonoBehaviour {
     /// </summary>
     public MooMenu getMenu(string menuName)
     {
-        MooMenu inMenu = null;
+        MooMenu foundMenu = null;
         foreach (MooMenu menu in menuList)
         {
             if (menu != null)
             {
                 if (menu.name.ToLower() == menuName.ToLower())
                 {
-                    if (inMenu != null)
+                    if (foundMenu != null)
                     {
                         Debug.Log("getMenu multiple matches: " + menu.name);
                     }
-                    inMenu = menu;
+                    foundMenu = menu;
                 }
             }
             else
@@ -144,9 +144,9 @@ public class MooManager : MonoBehaviour {
             }
         }
 
-        if (inMenu != null)
+        if (foundMenu != null)
         {
-            return inMenu;
+            return foundMenu;
         }
 
         Debug.Log("No such menu: " + menuName);
@@ -182,10 +182,10 @@ public class MooManager : MonoBehaviour {
             previousMenu = overridePrevious;
         }
 
-        MooMenu inMenu = getMenu(menuName);
-        if (inMenu != null)
+        MooMenu menu = getMenu(menuName);
+        if (menu != null)
         {
-            showMenu(inMenu, isReturningFromBackButton, previousMenu);
+            showMenu(menu, isReturningFromBackButton, previousMenu);
         }
         else
         {
@@ -236,7 +236,7 @@ public class MooManager : MonoBehaviour {
         }
     }
 
-    public static void hideEverythign()
+    public static void hideEverything()
     {
         clearEverything();
     }

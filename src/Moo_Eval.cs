@@ -208,7 +208,7 @@ public class Moo_Eval: MooMenu
 		starSpritesOff[2].SetActive(false);
 		starSpritesOff[3].SetActive(false);
 		
-		recentStarVals = MissionStarter.currentMisison.getStarStates();
+		recentStarVals = MissionStarter.currentMission.getStarStates();
 		bool newLevel = recentStarVals[2][0];
 		
 		if (newLevel)
@@ -291,7 +291,7 @@ public class Moo_Eval: MooMenu
 		
 		// The true argument is passed on unchanged to MissionStarted, restarting the current
 		// mission.
-		MissionManager.MissionStarted(MissionStarter.currentMisison, true);
+		MissionManager.MissionStarted(MissionStarter.currentMission, true);
 		
 		MissionStarter.self.refreshUIElements();
 		MissionStarter.self.showGO();

@@ -72,20 +72,20 @@ public class Moo_MissionStart : MooMenu
 
         // Goes up to the full text length, because Substring(0, Length) is valid. Reveals one
         // character at least minUpdateTime apart.
-        if (charsCopied <= MissionStarter.currentMisison.missionText.Length && Time.time > lastUpdateTime + minUpdateTime)
+        if (charsCopied <= MissionStarter.currentMission.missionText.Length && Time.time > lastUpdateTime + minUpdateTime)
         {
-            descriptionLabel.text = MissionStarter.currentMisison.missionText.Substring(0, charsCopied);
+            descriptionLabel.text = MissionStarter.currentMission.missionText.Substring(0, charsCopied);
             charsCopied++;
             lastUpdateTime = Time.time;
         }
 
-        if (MissionStarter.currentMisison != null)
+        if (MissionStarter.currentMission != null)
         {
             // poppedUpTime is set to -1 after firing, so the camera handover happens once.
             if (poppedUpTime > -1f && Time.time > poppedUpTime + 5f)
             {
-                MissionStarter.currentMisison.getFirstAICar().sendToCamera(false);
-                CamSmoothFollow.rigidBodyOverride = MissionStarter.currentMisison.getFirstAICar().GetComponent<Rigidbody>();
+                MissionStarter.currentMission.getFirstAICar().sendToCamera(false);
+                CamSmoothFollow.rigidBodyOverride = MissionStarter.currentMission.getFirstAICar().GetComponent<Rigidbody>();
                 poppedUpTime = -1f;
             }
 
