@@ -126,7 +126,7 @@ public class AIHandler : MonoBehaviour {
 	
 	Vector3 point1 = Vector3.zero;
 	Vector3 point2 = Vector3.zero;
-	float trgetThresh = 25;
+	float targetThresh = 25;
 	float sqrDistanceToPoint1 = 25;
 	float sqrDistanceToDest = 25;
 	
@@ -546,19 +546,19 @@ public class AIHandler : MonoBehaviour {
 			}
 			
 		} else {
-			bool wantedBreak = false;
+			bool wantBrake = false;
 			
 			if(bikeScript != null){
 				if(Mathf.Abs(WantedAngle) > 0.2f ){
-					wantedBreak = true;
+					wantBrake = true;
 				}	
 			}
 			
 			if(!aggressiveDriving && Mathf.Abs(WantedAngle) > 0.2f ){
-				wantedBreak = true;
+				wantBrake = true;
 			}
 			
-			if(wantedBreak){
+			if(wantBrake){
 				WantedBrake = Mathf.Clamp(Mathf.Abs(velSpeed*0.4f), 0, 0.14f);
 			}
 		}
@@ -592,10 +592,10 @@ public class AIHandler : MonoBehaviour {
 			
 			if(aggressiveDriving && !isReversing && timeReverseOverCorner){
 				
-				float forwardFacingWP = _myController.speedPercentClampedAbs;
+				float speedPercent = _myController.speedPercentClampedAbs;
 				// Yaw is also rotated directly, scaled by speed, so aggressive cars turn faster
 				// than the wheels alone allow.
-				_transform.localEulerAngles += Vector3.up * Time.fixedDeltaTime * ang1 * artificialTurnForce * 6*ang1Shift * forwardFacingWP;
+				_transform.localEulerAngles += Vector3.up * Time.fixedDeltaTime * ang1 * artificialTurnForce * 6*ang1Shift * speedPercent;
 			}
 			
 		}
@@ -728,8 +728,8 @@ public class AIHandler : MonoBehaviour {
 	/// for example, a point 90 degrees to the right gives 0.25.
 	/// </summary>
 	float relativeAngleToPoint(Vector3 inPoint){
-		Vector3 relAng = inPoint - _transform.position;
-		float a = Mathf.Atan2(relAng.x, relAng.z) * Mathf.Rad2Deg;
+		Vector3 relPos = inPoint - _transform.position;
+		float a = Mathf.Atan2(relPos.x, relPos.z) * Mathf.Rad2Deg;
 		
 		a -= _transform.eulerAngles.y;
 		
@@ -954,15 +954,15 @@ public class AIHandler : MonoBehaviour {
 		
 		// Squared thresholds: 400 means 20 units for aggressive cars and 25 means 5 units
 		// otherwise; 2500 means 50 units for slowing.
-		trgetThresh = aggressiveDriving ? 400 : 25;
+		targetThresh = aggressiveDriving ? 400 : 25;
 		float slowThresh = 2500;
 		
 		sqrDistanceToPoint1 = (point1 - _transform.position).sqrMagnitude;
-		nearPoint1 = (sqrDistanceToPoint1 < trgetThresh);
+		nearPoint1 = (sqrDistanceToPoint1 < targetThresh);
 		slowPoint1 = (sqrDistanceToPoint1 < slowThresh);
 		
 		sqrDistanceToDest = (StoredDestination - _transform.position).sqrMagnitude;
-		nearDestination = (sqrDistanceToDest < trgetThresh);
+		nearDestination = (sqrDistanceToDest < targetThresh);
 		
 		
 		float ang1 = relativeAngleToPoint(point1);

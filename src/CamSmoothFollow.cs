@@ -275,8 +275,7 @@ public class CamSmoothFollow : MonoBehaviour {
 		if(target == null){ return; }
 		
 		if(isFollowing()){
-			bool _in_hoop = Motorcycle_Controller.playerCar._in_hoop;
-			if(!_in_hoop){
+			if(!Motorcycle_Controller.playerCar._in_hoop){
 				doChase();
 			}
 		}
@@ -357,9 +356,9 @@ public class CamSmoothFollow : MonoBehaviour {
 	/// its height over its length. Shake and the upside-down roll go in z.
 	/// </summary>
 	public void doTracking(bool instant = false){
-		Vector3 uprightVector = transform.rigidbody.position;
+		Vector3 camPosition = transform.rigidbody.position;
 		Vector3 followVector  = target.rigidbody.position + Vector3.up * m_camLookheight;
-		Vector3 relativeVector = uprightVector - followVector;
+		Vector3 relativeVector = camPosition - followVector;
 		
 		float rotator = Mathf.Atan2(relativeVector.z, relativeVector.x) * Mathf.Rad2Deg * -1 - 90;
 		float pitchator = Mathf.Atan2(relativeVector.y, relativeVector.magnitude)*180.0f/Mathf.PI;
@@ -387,11 +386,9 @@ public class CamSmoothFollow : MonoBehaviour {
 		lerpYaw = rotator;
 		if(veinSprite != null && veinObj != null){
 			veinVal += (veinTarg - veinVal)*.2f;
-			float setVal = veinVal;
 			// The vein overlay alpha never exceeds 0.1442, and it is hidden once the value drops
 			// below 0.01.
-			setVal = Mathf.Clamp(setVal, 0f, .1442f);
-			veinSprite.alpha = setVal;
+			veinSprite.alpha = Mathf.Clamp(veinVal, 0f, .1442f);
 			if(veinVal < .01f){
 				veinObj.gameObject.SetActive(false);
 			}
@@ -463,13 +460,13 @@ public class CamSmoothFollow : MonoBehaviour {
 			bool upsideDown   = false;
 			bool groundedMode = false;
 			bool groundedModeVertical = false;
-			float gyr = zRigid.transform.forward.x;
-			float wyr = zRigid.transform.forward.y;
+			float forwardX = zRigid.transform.forward.x;
+			float forwardY = zRigid.transform.forward.y;
 			// The second test reduces to |forward.y| > |forward.x|. So this is a grounded bike
 			// pointing steeply up or down.
 			bool forwardsMode = Motorcycle_Controller.playerCar.isGrounded && 
-								Mathf.Abs(wyr) > .5f &&
-								Mathf.Abs(wyr+wyr) > Mathf.Abs(gyr)+Mathf.Abs(wyr);
+								Mathf.Abs(forwardY) > .5f &&
+								Mathf.Abs(forwardY+forwardY) > Mathf.Abs(forwardX)+Mathf.Abs(forwardY);
 								
 			bool forwardsModeUpsideDown 
 						      = Motorcycle_Controller.playerCar._in_gravity && Motorcycle_Controller.playerCar._thisTransform.up.y < -.1f;
@@ -483,7 +480,7 @@ public class CamSmoothFollow : MonoBehaviour {
 			if(forwardsMode && !returnCameraAfterReversing){
 				// Past 0.94 the bike is nearly vertical, and the camera is lifted along the bike's
 				// up and placed three distances out.
-				if(Mathf.Abs(wyr) > .94f){
+				if(Mathf.Abs(forwardY) > .94f){
 					groundedModeVertical = true;         
 					outVect              = zRigid.transform.up + zRigid.transform.forward * -1f;
 				}else{
@@ -538,23 +535,22 @@ public class CamSmoothFollow : MonoBehaviour {
 			// gap per 0.02 step.
 			float cheeseFactor = 1f;
 			if(Motorcycle_Controller.playerCar != null){
-				float valAbs = Mathf.Abs(Motorcycle_Controller.playerCar.speedPercentClampedAbs);
-				cheeseFactor += m_cheeseFactor * valAbs;
+				cheeseFactor += m_cheeseFactor * Mathf.Abs(Motorcycle_Controller.playerCar.speedPercentClampedAbs);
 			}
 
 
 			if(instant || portalUpdate){
 				_thisRigidBody.MovePosition(zRigid.position + outVect);
 			}else{
-				Vector3 force = ( trackVect - _thisRigidBody.position ) * cheeseFactor * Time.fixedDeltaTime;
-				force += _thisRigidBody.position;
+				Vector3 newPos = ( trackVect - _thisRigidBody.position ) * cheeseFactor * Time.fixedDeltaTime;
+				newPos += _thisRigidBody.position;
 				// While stuck in water the camera can rise but never sink.
 				if(stuckInWater){
-					if(force.y<_thisRigidBody.position.y){
-						force.y = _thisRigidBody.position.y;
+					if(newPos.y<_thisRigidBody.position.y){
+						newPos.y = _thisRigidBody.position.y;
 					}
 				}
-				_thisRigidBody.MovePosition(force);
+				_thisRigidBody.MovePosition(newPos);
 			}
 		}
 	}

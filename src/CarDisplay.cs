@@ -164,12 +164,12 @@ public class CarDisplay : MonoBehaviour
 			turntableCount++;
 			
 			
-			bool z = true;
+			bool stopHorizontalVelocity = true;
 			
 			// The first frames after spawning are skipped so physics can settle; after that the
 			// preview is pinned to the table centre horizontally, keeping only vertical motion.
 			if (turntableCount > 2) {
-				if (z) {
+				if (stopHorizontalVelocity) {
 					
 					if (previewCar.transform.localPosition.x != 0 || previewCar.transform.localPosition.z != 0) {
 						previewCar.transform.localPosition = new Vector3(0, previewCar.transform.localPosition.y, 0);

@@ -30,9 +30,9 @@ public class CarScaler : MonoBehaviour
             {
                 scaleFactor = 1;
             }
-            foreach (GameObject gbj in objectList)
+            foreach (GameObject obj in objectList)
             {
-                gbj.transform.localScale = Vector3.one * scaleFactor;
+                obj.transform.localScale = Vector3.one * scaleFactor;
             }
             if (scaleFactor >= 1f)
             {

@@ -29,11 +29,11 @@ public class MinimapCamera : MonoBehaviour {
         // Toggling the camera every frame renders the minimap on every other frame only.
         SelfCamera.enabled = !SelfCamera.enabled; //to help performance on mobile
 
-        Vector3 useTransform = CamEffects.currentCamera.transform.position;
+        Vector3 viewPos = CamEffects.currentCamera.transform.position;
 
         // The camera is held at a fixed height of 200 above the active view, on its horizontal
         // position.
-        this.transform.position = new Vector3(useTransform.x, 200f, useTransform.z);
+        this.transform.position = new Vector3(viewPos.x, 200f, viewPos.z);
 
         if (DoRotate)
             this.transform.rotation = Quaternion.Euler(new Vector3(this.transform.rotation.eulerAngles.x, CamEffects.currentCamera.transform.rotation.eulerAngles.y, this.transform.rotation.eulerAngles.z));

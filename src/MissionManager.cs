@@ -123,9 +123,9 @@ public class MissionManager : MonoBehaviour {
         if (missionEnded)
         {
             MinimapManager.Instance.ClearAllMarkers();
-            foreach (var M in missionList)
+            foreach (var mission in missionList)
             {
-                M.addMarker();
+                mission.addMarker();
             }
         }
     }

@@ -984,8 +984,8 @@ public class Motorcycle_Controller : MonoBehaviour
 
 			if (obj.tag == "RedirectTrigger"  && !stay)
 			{
-				float num = rigidbody.velocity.magnitude;
-				rigidbody.velocity = obj.transform.forward * num;
+				float speed = rigidbody.velocity.magnitude;
+				rigidbody.velocity = obj.transform.forward * speed;
 			}
 			
 			// Zone counters allow overlapping triggers; exit handlers clamp them at zero so an

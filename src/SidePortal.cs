@@ -12,24 +12,24 @@ public class SidePortal : MonoBehaviour {
 	public Vector3 offsetVector = Vector3.up;
 
 	private bool doUpdate;
-	private Transform pt;
-	private Transform mt;
+	private Transform playerTransform;
+	private Transform myTransform;
 	
-	private Vector3 pv = Vector3.zero;
+	private Vector3 playerPos = Vector3.zero;
 
 
 
 	void FixedUpdate() {
 		if (GameManager.Instance != null && Motorcycle_Controller.playerCar != null) {
-			if (mt == null) {
-				mt = transform;
+			if (myTransform == null) {
+				myTransform = transform;
 			}
 			
-			pt = Motorcycle_Controller.playerCar.transform;
-			pv = pt.position;
+			playerTransform = Motorcycle_Controller.playerCar.transform;
+			playerPos = playerTransform.position;
 			
-			float xd = Mathf.Abs(pv.x - mt.position.x);
-			float zd = Mathf.Abs(pv.z - mt.position.z);
+			float xd = Mathf.Abs(playerPos.x - myTransform.position.x);
+			float zd = Mathf.Abs(playerPos.z - myTransform.position.z);
 			
 			doUpdate = false;
 			// Following only switches on while the player is within 50 units on the matched axis.
@@ -49,22 +49,22 @@ public class SidePortal : MonoBehaviour {
 			return;
 		}
 
-		Vector3 gp = mt.position;
+		Vector3 newPos = myTransform.position;
 		
 		// matchX drives z and matchZ drives x, so each flag tracks the axis it does not name.
 		if (matchX) {
-			gp.z = pt.position.z + offsetVector.z;
+			newPos.z = playerTransform.position.z + offsetVector.z;
 		}
 		
 		if (matchY) {
-			gp.y = pt.position.y + offsetVector.y;
+			newPos.y = playerTransform.position.y + offsetVector.y;
 		}
 
 		if (matchZ) {
-			gp.x = pt.position.x + offsetVector.x;
+			newPos.x = playerTransform.position.x + offsetVector.x;
 		}
 				
-		transform.position = gp;
+		transform.position = newPos;
 		
 	}
 }
