@@ -241,8 +241,6 @@ public class CollectyCoin : MonoBehaviour
 			MissionHandler[] missions = GameObject.FindObjectsOfType<MissionHandler>();
 			foreach(MissionHandler finding in missions)
 			{
-				MinimapManager.MarkerSprites mySprite = finding.getMarkerSprite();
-				
 				cachedVal += finding.numStars;
 				
 				if (finding.numStars == 4)

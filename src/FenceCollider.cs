@@ -105,9 +105,9 @@ public class FenceCollider : CObject
 			if (rigidbody) 
 				rigidbody.isKinematic = true;
 			if (rigidbody) 
-				rigidbody.constraints = 0;
+				rigidbody.constraints = RigidbodyConstraints.None;
 			if (rigidbody) 
-				rigidbody.interpolation = 0;
+				rigidbody.interpolation = RigidbodyInterpolation.None;
 			// Solid while the player is near, as stateChanged leaves it.
 			if (collider) 
 				collider.isTrigger = !nearPlayerCached;
@@ -193,7 +193,7 @@ public class FenceCollider : CObject
 			}
 			
 			if (rigidbody != null) 
-			rigidbody.constraints = 0;
+			rigidbody.constraints = RigidbodyConstraints.None;
 			if (rigidbody != null) 
 			rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
 			

@@ -38,9 +38,7 @@ public class Moo_Detect : MooMenu
 	public override void safeUpdate()
 	{
 		// The slider fills over the 90 measured frames.
-		float nowValue = framesCounted / 90f;
-		
-		mySlider.value = nowValue;
+		mySlider.value = framesCounted / 90f;
 		
 		if (doneMeasure == false)
 		{

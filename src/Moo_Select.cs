@@ -95,9 +95,9 @@ public class Moo_Select : MooMenu{
 		// the menu opens on options, it waits until panel 0 is chosen.
 		if (updateNos && _currentPanel==0){
 			updateNos = false;
-			int total = CollectyCoin.getNumCollectedCoins(0);
-			int remaining = CollectyCoin.getNumCoins(0,false);
-			nosLabel.text = total + "/" + remaining;
+			int collected = CollectyCoin.getNumCollectedCoins(CollectibleType.normalColl);
+			int total = CollectyCoin.getNumCoins(CollectibleType.normalColl,false);
+			nosLabel.text = collected + "/" + total;
 		}
 	}
 	
